@@ -1,0 +1,16 @@
+using System.Runtime.InteropServices;
+
+namespace RaldeNia.LoggerDataProvider
+{
+	/// <summary>
+	/// Pack=2 keeps the layout at 12 bytes: an 8-byte timestamp then two 2-byte fields, no trailing
+	/// padding.
+	/// </summary>
+	[StructLayout(LayoutKind.Sequential,Pack=2)]
+	public struct LoggerDataRecord
+	{
+		public long timeStamp;
+		public short meterType;
+		public short meterValue;
+	}
+}

@@ -1336,7 +1336,7 @@ namespace RaldeNia.Windows.Forms {
     public int HighMargin;
 
     public FitParams(FitOption fitOption, float min, float max, int lowMargin, int highMargin)
-      : base() {
+      : this() {
       this.FitOption = fitOption;
       this.Min = min;
       this.Max = max;

@@ -9,6 +9,7 @@ namespace RaldeNia.Windows.Forms
 		Minimum,
 		Maximum,
 		Average,
-		Custom
+		Custom,
+		Normal = None
 	}
 }

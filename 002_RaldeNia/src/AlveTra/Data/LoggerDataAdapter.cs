@@ -544,7 +544,7 @@ namespace AlveTra.Data
 			try
 			{
 				RaldeNia.Win32.SetupDiGetDeviceRegistryProperty(hDevInfo, deviceInfo,
-					property, ref type, ptrDevPro, nBytes, ref nBytes);
+					property, out type, ptrDevPro, nBytes, out nBytes);
 				// The buffer is freed in finally even if marshalling throws.
 				Marshal.PtrToStructure(ptrDevPro, devPro);
 			}

@@ -10,6 +10,14 @@ namespace RaldeNia.Windows.Forms
 		None,
 		MinMax,
 		Trimmed,
-		Range
+		Range,
+		Automatic = MinMax,
+		KeepLow = MinMax,
+		KeepBoth = Range,
+		Custom = Range,
+		ToFit = MinMax,
+		ViewCustom = Range,
+		ViewSpan = MinMax,
+		FitBest = MinMax
 	}
 }

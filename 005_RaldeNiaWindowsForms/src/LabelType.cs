@@ -10,6 +10,20 @@ namespace RaldeNia.Windows.Forms
 		Maximum,
 		Average,
 		Custom,
-		Normal = None
+		Normal = None,
+		General = Custom,
+		Inherited,
+		Special,
+		Static,
+		Tracking,
+		Current,
+		HardwareCallout,
+		Number,
+		Time,
+		Value,
+		H_Regular,
+		H_HighPoint,
+		H_LowPoint,
+		H_RefLineRef
 	}
 }

@@ -7,6 +7,10 @@ namespace RaldeNia.Windows.Forms
 	{
 		Solid,
 		Bars,
-		Points
+		Points,
+		SolidThin = Solid,
+		Dash = Solid,
+		Dotted = Points,
+		Crossed = Points
 	}
 }

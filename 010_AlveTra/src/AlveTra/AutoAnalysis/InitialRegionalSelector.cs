@@ -4,7 +4,6 @@ namespace AlveTra.AutoAnalysis
     using System.Drawing;
     using System.Windows.Forms;
     using global::AlveTra.Polyglot;
-    using global::AlveTra.AutoAnalysis.Resources;
 
 	/// <summary>
 	/// The dialog has no control box, so Accept is the only way to close it and it cannot close

@@ -15,10 +15,8 @@ using AlveTra.AutoAnalysis.Properties;
 using AlveTra.AutoAnalysis.Document;
 using AlveTra.AutoAnalysis.Analysis;
 using AlveTra.AutoAnalysis.Import;
-using AlveTra.AutoAnalysis.Export;
 using AlveTra.AutoAnalysis.Controller;
 using AlveTra.AutoAnalysis.Labels;
-using AlveTra.AutoAnalysis.Document.Report.StripChart;
 using System.Reflection;
 using AlveTra.Polyglot;
 using System.Configuration;
@@ -3350,7 +3348,7 @@ namespace AlveTra.AutoAnalysis
 
 		internal static void OnShowTrimDialog()
 		{
-			EditingControlDialog.Show(EditFunction.Trimming);
+			EditingControlDialog.Show((int)EditFunction.Trimming);
 		}
 
 		internal static void OnStartTrim(bool trimLeft)
@@ -3403,7 +3401,7 @@ namespace AlveTra.AutoAnalysis
 
 		internal static void OnShowChargeAnalysisDialog()
 		{
-			EditingControlDialog.Show(EditFunction.ChargeAnalysis);
+			EditingControlDialog.Show((int)EditFunction.ChargeAnalysis);
 		}
 
 		internal static void OnChargeAnalysis(ExtremumCollection extrema)
@@ -3440,7 +3438,7 @@ namespace AlveTra.AutoAnalysis
 
 		internal static void OnShowDecayAnalysisDialog()
 		{
-			EditingControlDialog.Show(EditFunction.DecayAnalysis);
+			EditingControlDialog.Show((int)EditFunction.DecayAnalysis);
 		}
 
 		internal static void OnDecayAnalysis(ExtremumCollection extrema)
@@ -3477,7 +3475,7 @@ namespace AlveTra.AutoAnalysis
 
 		internal static void OnShowAdjustPeaksDialog()
 		{
-			EditingControlDialog.Show(EditFunction.AdjustPoints);
+			EditingControlDialog.Show((int)EditFunction.AdjustPoints);
 		}
 
 		internal static void OnAddPeak(bool isMaximum)

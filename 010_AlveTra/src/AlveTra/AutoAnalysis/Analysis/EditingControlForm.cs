@@ -527,7 +527,7 @@ namespace AlveTra.AutoAnalysis.Analysis
 			if ((doc != null)                                         &&
 				(doc.ViewType        == ViewerType.StripChartView   ) &&
 				(doc.Status          == DocumentStatus.Edited       ) &&
-				(doc.ProcessingStatus == DocumentProcessingStatus.Idle ))
+				(doc.ProcessingStatus == ProcessingStatus.None ))
 			{
 				btnTrimLeft.Enabled       = true;
 				btnTrimRight.Enabled      = true;
@@ -553,7 +553,7 @@ namespace AlveTra.AutoAnalysis.Analysis
 				 (doc.Type           == DocumentType.VoltageGen           ) ) &&
 				((doc.Status         == DocumentStatus.Edited              ) ||
 				 (doc.Status         == DocumentStatus.Analyzed)) &&
-				 (doc.ProcessingStatus == DocumentProcessingStatus.Idle     ))
+				 (doc.ProcessingStatus == ProcessingStatus.None     ))
 			{
 				int  stepCycles     = (int)nudStepCycles.Value;
 				bool noResults      = (cmbChargeResults.Items.Count == 0);
@@ -589,7 +589,7 @@ namespace AlveTra.AutoAnalysis.Analysis
 				 (doc.Type           == DocumentType.Decay                ) ) &&
 				((doc.Status         == DocumentStatus.Edited              ) ||
 				 (doc.Status         == DocumentStatus.Analyzed)) &&
-				 (doc.ProcessingStatus == DocumentProcessingStatus.Idle     ))
+				 (doc.ProcessingStatus == ProcessingStatus.None     ))
 			{
 				bool isResetOkay    = (nudReset.Value > 0);
 				bool isCutoffOkay   = (nudCutoff.Value > 0);
@@ -619,7 +619,7 @@ namespace AlveTra.AutoAnalysis.Analysis
 			if ((doc != null)                                          &&
 				(doc.ViewType         == ViewerType.StripChartView   ) &&
 				(doc.Status           != DocumentStatus.Edited       ) &&
-				(doc.ProcessingStatus == DocumentProcessingStatus.Idle))
+				(doc.ProcessingStatus == ProcessingStatus.None))
 			{
 				bool isGeneral = doc.Type == DocumentType.General;
 				bool isAnalyzed = doc.Status == DocumentStatus.Analyzed;

@@ -11,10 +11,8 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Diagnostics;
 
 using RaldeNia.Windows.Forms;
-using Config.Ini;
 
 using AlveTra.AutoAnalysis.Labels;
-using AlveTra.AutoAnalysis.Dialogs;
 using AlveTra.AutoAnalysis.Properties;
 using AlveTra.Common;
 
@@ -796,7 +794,7 @@ namespace AlveTra.AutoAnalysis.Document
 
 		protected override void OnEndTracking(EndTrackingEventArgs e)
 		{
-			int index = _voltageData.IndexFromPoint(e.TrackingPoint);
+			int index = _voltageData.IndexFromPoint(e.TrackingPoint, SearchDirection.Horizontal, -1);
 			if (_trimMode)
 				MainForm.OnTrimAction(e.Cancelled, _trimLeft, index >= 0? _voltageData[index].X : Single.NaN);
 			else if (_peakMode)
@@ -1405,7 +1403,7 @@ namespace AlveTra.AutoAnalysis.Document
 		public void StartTrim(bool trimLeft)
 		{
 			Point p = new Point();
-			if (this.StartTracking(true, true, ref p))
+			if (this.StartTracking(true, true, out p))
 			{
 				_voltageAxis.StartTracking(p);
 				_temperatureFAxis.StartTracking(p);
@@ -1484,7 +1482,7 @@ namespace AlveTra.AutoAnalysis.Document
 		public void AddPeak(bool isMaximum)
 		{
 			Point p = new Point();
-			if (this.StartTracking(true, true, ref p))
+			if (this.StartTracking(true, true, out p))
 			{
 				_voltageAxis.StartTracking(p);
 				_timeAxis.StartTracking(p);
@@ -1498,7 +1496,7 @@ namespace AlveTra.AutoAnalysis.Document
 		public void RemovePeak()
 		{
 			Point p = new Point();
-			if (this.StartTracking(true, false, ref p))
+			if (this.StartTracking(true, false, out p))
 			{
 				_peakMode = true;
 				_addMinimumMode = false;
@@ -1548,7 +1546,7 @@ namespace AlveTra.AutoAnalysis.Document
 								ChartPoints voltageData = _voltageData;
 								int beginIndex = 0;
 								int endIndex = 0;
-								voltageData.FindResetCutoffValues(index, doc.ResetVoltage, doc.CutoffVoltage, _addMaximumMode, ref beginIndex, ref endIndex);
+								voltageData.FindResetCutoffValues(index, doc.ResetVoltage, doc.CutoffVoltage, _addMaximumMode, out beginIndex, out endIndex);
 								if (beginIndex >= 0 && endIndex >= 0)
 								{
 									Extrema.Add(new Extremum(beginIndex, _addMaximumMode));
@@ -1611,7 +1609,7 @@ namespace AlveTra.AutoAnalysis.Document
 						case DocumentType.Decay:
 							int firstIndex = 0;
 							int secondIndex = 0;
-							Extrema.SnapToDecayIndexes(index, doc.ResetVoltage, doc.CutoffVoltage, ref firstIndex, ref secondIndex);
+							Extrema.SnapToDecayIndexes(index, doc.ResetVoltage, doc.CutoffVoltage, out firstIndex, out secondIndex);
 							if (firstIndex >= 0 && secondIndex >= 0)
 							{
 								Extremum firstExtremum = Extrema[firstIndex];

@@ -6,7 +6,6 @@ using System.Data;
 using System.Diagnostics;
 using RaldeNia.Windows.Forms;
 
-using AlveTra.AutoAnalysis.Resources;
 
 namespace AlveTra.AutoAnalysis.Import
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 
-using AlveTra.AutoAnalysis.Controls;
 using RaldeNia.Windows.Forms;
 
 namespace AlveTra.AutoAnalysis.Labels

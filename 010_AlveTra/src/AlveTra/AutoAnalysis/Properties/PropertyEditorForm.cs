@@ -813,7 +813,7 @@ namespace AlveTra.AutoAnalysis.Properties
 			temperatureProperties.CaptureLineStyle	= chart.Charts[(int)DataIndex.CaptureTemperature].LineStyle;
 			humidityProperties.CaptureLineStyle		= chart.Charts[(int)DataIndex.CaptureHumidity].LineStyle;
 
-			if(document.Status == DocumentHolder.State.Preview)
+			if(document.Status == DocumentStatus.Preview)
 			{
 					// Set the restored Appearance
 				voltageProperties.PreviewLineColor	= chart.Charts[(int)DataIndex.PreviewVoltage].LineColor;

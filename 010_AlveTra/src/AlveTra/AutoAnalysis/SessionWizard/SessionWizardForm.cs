@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Resources;
 using System.Windows.Forms;
 
-using AlveTra.Diagnostics;
 using AlveTra.AutoAnalysis.Document;
 
 namespace AlveTra.AutoAnalysis.SessionWizard

@@ -7,6 +7,16 @@ using AlveTra.AutoAnalysis.Document;
 
 namespace AlveTra.AutoAnalysis.SessionWizard
 {
+	/// <summary>
+	/// Intermediate base class so the designer can open the page through a non-abstract type.
+	/// </summary>
+	public class StepCyclesPageDesignable : SessionWizardPage
+	{
+		public StepCyclesPageDesignable()
+		{
+		}
+	}
+
 	public class StepCyclesPage : StepCyclesPageDesignable
 	{
 		private System.Windows.Forms.Label lblAnticipatedSteps;

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace RaldeNia.DataLogger.Controller
+namespace AlveTra.AutoAnalysis.Controller
 {
     /// <summary>
     /// A user control that is used to switch between different kinds of toolstrips depending on the document being displayed.
@@ -20,6 +20,14 @@ namespace RaldeNia.DataLogger.Controller
             _reportController=new ReportController();
             // Recording controls are shown until the first SetController call picks by document.
             SetCurrentController(_recordingController);
+        }
+
+        /// <summary>
+        /// Reloads the texts of the recording controls; the report list holds report names only.
+        /// </summary>
+        public void LoadLanguageResources()
+        {
+            _recordingController.LoadLanguageResources();
         }
 
         private void InitializeComponent()
@@ -75,7 +83,7 @@ namespace RaldeNia.DataLogger.Controller
         /// The most important function in the control.  This switches which toolbar is shown by checking what type of viewer the document has
         /// </summary>
         /// <param name="document">the currently active document, used to determine which toolstrip to display</param>
-        public void SetController(RaldeNia.DataLogger.Document.DocumentHolder document)
+        public void SetController(Document.DocumentHolder document)
         {
             // Recording is the fallback for null documents and for viewers of any other type.
             UserControl controller = _recordingController;
@@ -85,13 +93,13 @@ namespace RaldeNia.DataLogger.Controller
                 Control viewer=document.CurrentViewer;
                 // Exact type match, so a subclass of either viewer falls through and keeps the
                 // recording controller with the buttons left as they were.
-                if(viewer.GetType()==typeof(RaldeNia.DataLogger.Document.StripChartViewer))
+                if(viewer.GetType()==typeof(Document.StripChartViewer))
                 {
 					MainForm.VoltageAutoBalance=true;
 					_recordingController.AdjustControlState(document);
                     controller = _recordingController;
                 }
-                else if(viewer.GetType()==typeof(RaldeNia.DataLogger.Document.ReportViewer))
+                else if(viewer.GetType()==typeof(Document.ReportViewer))
                 {
 					DisableButtons();
 					_reportController.AdjustControlState(document);

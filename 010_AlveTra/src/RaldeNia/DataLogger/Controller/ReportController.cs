@@ -2,9 +2,9 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using RaldeNia.DataLogger.Document;
+using AlveTra.AutoAnalysis.Document;
 
-namespace RaldeNia.DataLogger.Controller
+namespace AlveTra.AutoAnalysis.Controller
 {
 	/// <summary>
 	/// Side-panel list of the reports available for the loaded document.

@@ -1,6 +1,6 @@
 using RaldeNia.Windows.Forms;
 
-namespace RaldeNia.DataLogger.Document
+namespace AlveTra.AutoAnalysis.Document
 {
 	public class PrintOptions
 	{
@@ -40,6 +40,21 @@ namespace RaldeNia.DataLogger.Document
 			this.PrintMaxRefLines = printMaxRefLines;
 			this.UsePrintAppearanceScheme = usePrintAppearanceScheme;
 			this.PrintAppearanceScheme = printAppearanceScheme;
+		}
+
+		/// <summary>
+		/// Takes every field of another instance, so the two stay separate objects.
+		/// </summary>
+		public void CopyFrom(PrintOptions other)
+		{
+			this.TimeFitParams = other.TimeFitParams;
+			this.VoltageFitParams = other.VoltageFitParams;
+			this.TemperatureFitParams = other.TemperatureFitParams;
+			this.HumidityFitParams = other.HumidityFitParams;
+			this.PrintMinRefLines = other.PrintMinRefLines;
+			this.PrintMaxRefLines = other.PrintMaxRefLines;
+			this.UsePrintAppearanceScheme = other.UsePrintAppearanceScheme;
+			this.PrintAppearanceScheme = other.PrintAppearanceScheme;
 		}
 	}
 }

@@ -4,11 +4,10 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Text;
 
-using RaldeNia.DataLogger;
-using RaldeNia.DataLogger.Document;
+using AlveTra.AutoAnalysis.Document;
 using RaldeNia.Windows.Forms;
 
-namespace RaldeNia.DataLogger.Labels
+namespace AlveTra.AutoAnalysis.Labels
 {
 	/// <summary>
 	/// Dialog for editing the labels of an analysis chart axis.
@@ -113,6 +112,23 @@ namespace RaldeNia.DataLogger.Labels
 
 			// Init the per-dialog label list
 			_editorLabels = new EditorLabelCollection(lsbLabelValues);
+			LoadLanguageResources();
+		}
+
+		public void LoadLanguageResources()
+		{
+			if (this.InvokeRequired)
+			{
+				this.BeginInvoke((Action)LoadLanguageResources);
+				return;
+			}
+			this.Text = AutoAnalysis.SWVL_TITLE;
+			chbHighVoltageLabels.Text = AutoAnalysis.HIGH_VOLTAGE_LBL;
+			chbLowVoltageLabels.Text = AutoAnalysis.LOW_VOLTAGE_LBL;
+			lblLabelProperties.Text = AutoAnalysis.LBL_PROPETIES_CLN;
+			lblLabelValues.Text = AutoAnalysis.LBL_VALUES_CLN;
+			btnOk.Text = AutoAnalysis.OK;
+			btnCancel.Text = AutoAnalysis.CANCEL;
 		}
 
 		protected override void Dispose( bool disposing )
@@ -353,8 +369,8 @@ namespace RaldeNia.DataLogger.Labels
 			{
 				if (this.chbHighVoltageLabels.Checked)
 				{
-					Color highPointsLabelColor = MainForm.GlobalProperties.HighPointsLabelColor;
-					Color highPointsLineColor = MainForm.GlobalProperties.HighPointsLineColor;
+					Color highPointsLabelColor = MainForm.DefaultGlobalProperties.HighPointsLabelColor;
+					Color highPointsLineColor = MainForm.DefaultGlobalProperties.HighPointsLineColor;
 
 					switch (_documentType)
 					{
@@ -396,8 +412,8 @@ namespace RaldeNia.DataLogger.Labels
 			{
 				if (this.chbLowVoltageLabels.Checked)
 				{
-					Color lowPointsLabelColor = MainForm.GlobalProperties.LowPointsLabelColor;
-					Color lowPointsLineColor = MainForm.GlobalProperties.LowPointsLineColor;
+					Color lowPointsLabelColor = MainForm.DefaultGlobalProperties.LowPointsLabelColor;
+					Color lowPointsLineColor = MainForm.DefaultGlobalProperties.LowPointsLineColor;
 			
 					switch (_documentType)
 					{

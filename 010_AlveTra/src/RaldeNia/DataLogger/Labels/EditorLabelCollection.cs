@@ -1,4 +1,4 @@
-namespace RaldeNia.DataLogger.Labels
+namespace AlveTra.AutoAnalysis.Labels
 {
     using System.Windows.Forms;
     using System;

@@ -1,4 +1,4 @@
-namespace RaldeNia.DataLogger.SessionWizard {
+namespace AlveTra.AutoAnalysis.SessionWizard {
 	using System;
 	using System.Drawing;
 	using System.ComponentModel;
@@ -38,6 +38,21 @@ namespace RaldeNia.DataLogger.SessionWizard {
 		public GeneralInfoPage() {
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();
+			LoadLanguageResources();
+		}
+
+		public override void LoadLanguageResources() {
+			if (InvokeRequired) {
+				BeginInvoke(new Action(LoadLanguageResources));
+				return;
+			}
+			lblAddress.Text = AutoAnalysis.ADDRESS_CLN;
+			lblCity.Text = AutoAnalysis.CITY_CLN;
+			lblState.Text = AutoAnalysis.STATE_CLN;
+			lblZipCode.Text = AutoAnalysis.ZIP_CODE_CLN;
+			lblProvince.Text = AutoAnalysis.PROVINCE_CLN;
+			lblCountry.Text = AutoAnalysis.COUNTRY_CLN;
+			lblArea.Text = AutoAnalysis.AREA_CLN;
 		}
 
 		#endregion Constructors 

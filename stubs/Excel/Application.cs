@@ -158,6 +158,7 @@ namespace Microsoft.Office.Interop.Excel
                     if (window != null)
                         window.CloseFromCode();
                 }
+                loop.MainForm = (Form)marshal;
                 loop.ExitThread();
             });
         }
@@ -314,7 +315,9 @@ namespace Microsoft.Office.Interop.Excel
                 {
                     Thread thread = new Thread(() =>
                     {
-                        Control marshal = new Control();
+                        // A form, never shown: ending the loop posts its quit to the loop's main form,
+                        // and with none Mono posts it to the caller's thread too.
+                        Form marshal = new Form();
                         marshal.CreateControl();
                         IntPtr handle = marshal.Handle;
                         ApplicationContext loop = new ApplicationContext();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using AlveTra.AutoAnalysis;
@@ -70,21 +71,36 @@ namespace AutoAnalysis.Tests
 				_answers.Enqueue(answer);
 		}
 
+		/// <summary>
+		/// Leaves the next modal dialog open for the test to drive; it is kept in Held.
+		/// </summary>
+		public void Hold()
+		{
+			Held = null;
+			Answer(dialog => Held = dialog);
+		}
+
+		public Form Held { get; private set; }
+
 		public void Ui(Action action)
 		{
-			Form.Invoke(action);
+			Ui<object>(() => { action(); return null; });
 		}
 
 		public T Ui<T>(Func<T> func)
 		{
-			return (T)Form.Invoke(func);
+			IAsyncResult call = Form.BeginInvoke(func);
+			Assert.True(call.AsyncWaitHandle.WaitOne(60000), "the program's UI thread does not answer");
+			return (T)Form.EndInvoke(call);
 		}
 
 		private void AnswerDialogs()
 		{
-			foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToArray())
+			foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible && f != Held).ToArray())
 			{
-				Dialogs.Add(dialog.GetType().Name + ": " + dialog.Text + " " +
+				// A message box draws its text: it is kept in a field of Mono's form.
+				var message = dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+				Dialogs.Add(dialog.GetType().Name + ": " + dialog.Text + " " + (message != null ? message.GetValue(dialog) + " " : "") +
 					string.Join(" ", dialog.Controls.Cast<Control>().Select(c => c.Text)));
 				Action<Form> answer = null;
 				lock (_answers)
@@ -100,6 +116,7 @@ namespace AutoAnalysis.Tests
 		public void Dispose()
 		{
 			try { Form.BeginInvoke(new Action(Application.ExitThread)); } catch { }
+			try { Directory.Delete(Home, true); } catch { }
 		}
 	}
 

@@ -23,91 +23,33 @@ namespace AutoAnalysis.Tests
 			_program = program;
 		}
 
-		private string TempFile(string extension)
-		{
-			return Path.Combine(_program.Home, Path.GetRandomFileName() + extension);
-		}
-
-		private static ArrayList Documents
-		{
-			get { return (ArrayList)typeof(MainForm).GetField("_documentList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null); }
-		}
-
-		private static IEnumerable<Control> Descendants(Control control)
-		{
-			return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
-		}
-
-		/// <summary>
-		/// Answers MainForm's file dialog of that name with a file and a filter.
-		/// </summary>
-		private void AnswerFileDialog(string dialogField, string fileName, int filterIndex = 1)
-		{
-			var fileDialog = (FileDialog)typeof(MainForm).GetField(dialogField, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_program.Form);
-			_program.Answer(dialog =>
-			{
-				fileDialog.FilterIndex = filterIndex;
-				Control[] controls = Descendants(dialog).ToArray();
-				controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDownList).SelectedIndex = filterIndex - 1;
-				controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = fileName;
-				controls.OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
-			});
-		}
-
-		/// <summary>
-		/// An XML export as the program's own data adapter lays it out: a test with voltage,
-		/// temperature and humidity readings.
-		/// </summary>
-		private string MakeXmlExport()
-		{
-			var dataSet = new DataSet();
-			MainForm.Logger.FillSchema(dataSet, SchemaType.Source);
-			MainForm.Logger.AddTest(dataSet);
-			int id = (int)dataSet.Tables["TestHeader"].Rows[0][0];
-			DataTable meter = dataSet.Tables["Meter"];
-			for (int i = 0; i < 50; i++)
-			{
-				meter.Rows.Add(id, (short)1, i * 100, (int)(1000 * Math.Sin(i / 4.0)));
-				meter.Rows.Add(id, (short)2, i * 100, 700 + i);
-				meter.Rows.Add(id, (short)3, i * 100, 450 - i);
-			}
-			dataSet.Tables["TestHeader"].Rows[0][1] = (short)DocumentStatus.Edited;
-			string fileName = TempFile(".xml");
-			dataSet.WriteXml(fileName, XmlWriteMode.IgnoreSchema);
-			return fileName;
-		}
-
-		private DocumentHolder ImportXml(string fileName)
-		{
-			int count = Documents.Count;
-			AnswerFileDialog("importFileDialog", fileName, 2);
-			_program.Ui(() => MainForm.OnImportSessionDocument());
-			Assert.True(count + 1 == Documents.Count, string.Join("\n", _program.Dialogs));
-			return MainForm.CurrentDocument;
-		}
-
 		private static string[] Rows(DocumentHolder document)
 		{
 			return document.DataSet.Tables["Meter"].Rows.Cast<DataRow>().Select(r => string.Join(",", r.ItemArray.Skip(1))).OrderBy(r => r).ToArray();
 		}
 
+		private string MakeXmlExport()
+		{
+			return _program.MakeXmlExport(DocumentType.General, 50, i => (int)(1000 * Math.Sin(i / 4.0)));
+		}
+
 		[Fact]
 		public void XmlImportAndExportCarryTheReadings()
 		{
-			DocumentHolder imported = ImportXml(MakeXmlExport());
+			DocumentHolder imported = _program.ImportXml(MakeXmlExport());
 			Assert.Equal(150, imported.DataSet.Tables["Meter"].Rows.Count);
 
-			string exported = TempFile(".xml");
-			AnswerFileDialog("exportFileDialog", exported, 2);
+			string exported = _program.TempFile(".xml");
+			_program.AnswerFileDialog("exportFileDialog", exported, 2);
 			_program.Ui(() => MainForm.OnExportSessionDocument());
-			DocumentHolder again = ImportXml(exported);
+			DocumentHolder again = _program.ImportXml(exported);
 			Assert.Equal(Rows(imported), Rows(again));
 		}
 
 		[Fact]
 		public void SaveAndOpenKeepEveryField()
 		{
-			DocumentHolder document = ImportXml(MakeXmlExport());
+			DocumentHolder document = _program.ImportXml(MakeXmlExport());
 			_program.Ui(() =>
 			{
 				document.Remarks = "remarks";
@@ -130,12 +72,12 @@ namespace AutoAnalysis.Tests
 				document.DocPrintOptions.VoltageFitParams = new FitParams(FitOption.Range, -50, 50, 3, 4);
 				document.DocPrintOptions.PrintMaxRefLines = true;
 			});
-			string fileName = TempFile(".aad");
-			AnswerFileDialog("saveFileDialog", fileName);
+			string fileName = _program.TempFile(".aad");
+			_program.AnswerFileDialog("saveFileDialog", fileName);
 			Assert.True(_program.Ui(() => MainForm.OnSaveAsSessionDocument()));
 			Assert.False(document.Modified);
 			_program.Ui(() => MainForm.OnCloseSessionDocument());
-			Assert.DoesNotContain(document, Documents.Cast<DocumentHolder>());
+			Assert.DoesNotContain(document, _program.Documents.Cast<DocumentHolder>());
 
 			_program.Ui(() => MainForm.OnOpenSessionDocument(fileName));
 			DocumentHolder opened = MainForm.CurrentDocument;
@@ -155,11 +97,11 @@ namespace AutoAnalysis.Tests
 		[Fact]
 		public void CloseAsksToSaveAChangedDocumentAndExitRefusesWhilePlaying()
 		{
-			DocumentHolder document = ImportXml(MakeXmlExport());
+			DocumentHolder document = _program.ImportXml(MakeXmlExport());
 			_program.Answer(dialog => dialog.DialogResult = DialogResult.Cancel);
 			_program.Ui(() => MainForm.OnCloseSessionDocument());
 			Assert.Contains("Do you want to save", _program.Dialogs.Last());
-			Assert.Contains(document, Documents.Cast<DocumentHolder>());
+			Assert.Contains(document, _program.Documents.Cast<DocumentHolder>());
 
 			_program.Ui(() => document.StartData());
 			Assert.True(document.IsPlaying());
@@ -177,16 +119,16 @@ namespace AutoAnalysis.Tests
 
 			_program.Answer(dialog => dialog.DialogResult = DialogResult.No);
 			_program.Ui(() => MainForm.OnCloseSessionDocument());
-			Assert.DoesNotContain(document, Documents.Cast<DocumentHolder>());
+			Assert.DoesNotContain(document, _program.Documents.Cast<DocumentHolder>());
 		}
 
 		[Fact]
 		public void ExcelExportWritesTheDocumentsData()
 		{
-			DocumentHolder document = ImportXml(MakeXmlExport());
+			DocumentHolder document = _program.ImportXml(MakeXmlExport());
 			_program.Ui(() => document.Technician = "Excel tester");
-			string exported = TempFile(".xls");
-			AnswerFileDialog("exportFileDialog", exported, 1);
+			string exported = _program.TempFile(".xls");
+			_program.AnswerFileDialog("exportFileDialog", exported, 1);
 			_program.Ui(() => MainForm.OnExportSessionDocument());
 			string text = File.ReadAllText(exported);
 			Assert.Contains("Excel tester", text);
@@ -208,7 +150,7 @@ namespace AutoAnalysis.Tests
 				sheet = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "SheetWindow");
 			sheet.Invoke(new Action(() =>
 			{
-				DataGridView grid = Descendants(sheet).OfType<DataGridView>().First();
+				DataGridView grid = ProgramFixture.Descendants(sheet).OfType<DataGridView>().First();
 				grid.ClearSelection();
 				for (int row = firstRow; row < firstRow + count; row++)
 					grid[column, row].Selected = true;
@@ -218,10 +160,10 @@ namespace AutoAnalysis.Tests
 		[Fact]
 		public void ExcelImportTakesTheSelectedRangesAndChecksThem()
 		{
-			string book = TempFile(".csv");
+			string book = _program.TempFile(".csv");
 			File.WriteAllLines(book, new[] { "Time [ms],Voltage [V]" }.Concat(Enumerable.Range(0, 10).Select(i => (i * 100) + "," + (i * 7 - 20))));
-			int count = Documents.Count;
-			AnswerFileDialog("importFileDialog", book, 1);
+			int count = _program.Documents.Count;
+			_program.AnswerFileDialog("importFileDialog", book, 1);
 			_program.Hold();
 			_program.Form.BeginInvoke(new Action(MainForm.OnImportSessionDocument));
 			for (int wait = 0; wait < 100 && _program.Held == null; wait++)
@@ -245,7 +187,7 @@ namespace AutoAnalysis.Tests
 			SelectCells(1, 1, 10);
 			_program.Ui(() => Click(import, "btnGetVoltageRange"));
 			_program.Ui(() => Click(import, "btnOk"));
-			for (int wait = 0; wait < 100 && Documents.Count == count; wait++)
+			for (int wait = 0; wait < 100 && _program.Documents.Count == count; wait++)
 				System.Threading.Thread.Sleep(100);
 			// Excel has closed with the dialog and the main window is back.
 			Assert.Equal(FormWindowState.Normal, _program.Ui(() => _program.Form.WindowState));

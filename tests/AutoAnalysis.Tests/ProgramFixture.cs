@@ -1,11 +1,14 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using AlveTra.AutoAnalysis;
+using AlveTra.AutoAnalysis.Document;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -81,6 +84,73 @@ namespace AutoAnalysis.Tests
 		}
 
 		public Form Held { get; private set; }
+
+		public ArrayList Documents
+		{
+			get { return (ArrayList)typeof(MainForm).GetField("_documentList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null); }
+		}
+
+		public string TempFile(string extension)
+		{
+			return Path.Combine(Home, Path.GetRandomFileName() + extension);
+		}
+
+		public static IEnumerable<Control> Descendants(Control control)
+		{
+			return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+		}
+
+		/// <summary>
+		/// Answers MainForm's file dialog of that name as a user does: the filter, the file name, Open/Save.
+		/// </summary>
+		public void AnswerFileDialog(string dialogField, string fileName, int filterIndex = 1)
+		{
+			var fileDialog = (FileDialog)typeof(MainForm).GetField(dialogField, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Form);
+			Answer(dialog =>
+			{
+				fileDialog.FilterIndex = filterIndex;
+				Control[] controls = Descendants(dialog).ToArray();
+				controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDownList).SelectedIndex = filterIndex - 1;
+				controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = fileName;
+				controls.OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
+			});
+		}
+
+		/// <summary>
+		/// An XML export as the program's own data adapter lays it out: a test of the given type
+		/// with a voltage reading every 100 ms and steady temperature and humidity.
+		/// </summary>
+		public string MakeXmlExport(DocumentType type, int count, Func<int, int> voltage)
+		{
+			var dataSet = new DataSet();
+			MainForm.Logger.FillSchema(dataSet, SchemaType.Source);
+			MainForm.Logger.AddTest(dataSet);
+			DataRow test = dataSet.Tables["TestHeader"].Rows[0];
+			test[1] = (short)DocumentStatus.Edited;
+			test[5] = (short)type;
+			DataTable meter = dataSet.Tables["Meter"];
+			for (int i = 0; i < count; i++)
+			{
+				meter.Rows.Add(test[0], (short)1, i * 100, voltage(i));
+				meter.Rows.Add(test[0], (short)2, i * 100, 700 + i % 7);
+				meter.Rows.Add(test[0], (short)3, i * 100, 450 - i % 5);
+			}
+			string fileName = TempFile(".xml");
+			dataSet.WriteXml(fileName, XmlWriteMode.IgnoreSchema);
+			return fileName;
+		}
+
+		/// <summary>
+		/// File > Import with the XML filter; the imported document becomes the current one.
+		/// </summary>
+		public DocumentHolder ImportXml(string fileName)
+		{
+			int count = Documents.Count;
+			AnswerFileDialog("importFileDialog", fileName, 2);
+			Ui(() => MainForm.OnImportSessionDocument());
+			Assert.True(count + 1 == Documents.Count, string.Join("\n", Dialogs));
+			return MainForm.CurrentDocument;
+		}
 
 		public void Ui(Action action)
 		{

@@ -52,7 +52,7 @@ namespace AutoAnalysis.Tests
 				}
 			});
 			Assert.Equal(SessionAction.StartNewSession, choice);
-			var documents = (ArrayList)typeof(MainForm).GetField("_documentList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			ArrayList documents = _program.Documents;
 			int count = documents.Count;
 			_program.Ui(() => MainForm.OnNewSessionDocument());
 			Assert.Equal(count + 1, documents.Count);

@@ -167,5 +167,49 @@ namespace AutoAnalysis.Tests
 			_program.Ui(() => MainForm.OnUnrelease());
 			Assert.Equal(DocumentStatus.Analyzed, document.Status);
 		}
+
+		[Fact]
+		public void DecaySearchKeepsBetweenTheTrims()
+		{
+			DocumentHolder document = _program.ImportXml(_program.MakeXmlExport(DocumentType.Decay, 300,
+				i => (i % 100) < 80 ? (int)((i / 100 % 2 == 0 ? 1 : -1) * 1000 * Math.Exp(-(i % 100) / 15.0)) : 0));
+			_program.Ui(() => MainForm.OnTrimAction(false, true, 15000));
+			EditingControlForm editor = _program.Ui(() => { MainForm.OnShowDecayAnalysisDialog(); return MainForm.EditingControlDialog; });
+			_program.Ui(() =>
+			{
+				Field<NumericUpDown>(editor, "nudReset").Value = 900;
+				Field<NumericUpDown>(editor, "nudCutoff").Value = 100;
+				Field<Button>(editor, "btnDecayAnalysis").PerformClick();
+			});
+
+			// Only the third pulse, at 20 s, lies after the left trim.
+			ExtremumCollection extrema = document.StripChartViewer.Extrema;
+			Assert.Equal(2, extrema.Count);
+			Assert.InRange(document.StripChartViewer.Charts[0][extrema[0].Index].X, 20000, 21000);
+		}
+
+		[Fact]
+		public void ProgramFitOptionsFitAsTheAxisOptionTheyName()
+		{
+			DocumentHolder document = _program.ImportXml(_program.MakeXmlExport(DocumentType.General, 200, i => (int)(500 * Math.Sin(i / 10.0))));
+			_program.Ui(() =>
+			{
+				Axis axis = document.StripChartViewer.LeftAxes[0];
+				ChartPoints voltage = document.StripChartViewer.Charts[0];
+				// A custom range puts its ends at the margins.
+				var custom = new FitParams(FitOption.Custom, -100, 100, 10, 10);
+				axis.Fit(ref custom, 400, 220);
+				Assert.Equal(200, (axis.ChartFromLabel(100) - axis.ChartFromLabel(-100)) * voltage.YFactor, 1);
+				// Fit to the readings spans them between the margins.
+				var toFit = new FitParams(FitOption.ToFit, 0, 0, 10, 10);
+				axis.Fit(ref toFit, 400, 220);
+				Assert.Equal(200, voltage.ScreenYMax - voltage.ScreenYMin, 1);
+				// A scale the axis has no rule for leaves it as it is.
+				float factor = voltage.YFactor;
+				var none = new FitParams(FitOption.None, -5, 5, 0, 0);
+				axis.Fit(ref none, 400, 220);
+				Assert.Equal(factor, voltage.YFactor);
+			});
+		}
 	}
 }

@@ -1214,6 +1214,11 @@ namespace AlveTra.Port.IO
             }
             _traceSource.TraceEvent(TraceEventType.Information, 0, "Port prefix found: {0}", sidentifyPrefix);
             _traceSource.TraceEvent(TraceEventType.Information, 0, "Looking for all serial ports");
+            // Mono's WMI cannot list the serial ports: there the PortName setting names the port.
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                return ConfigurationManager.AppSettings["PortName"];
+            }
             string portID = null;
 
             // The first serial port whose WMI Description starts with the configured PortPrefix is
@@ -1280,6 +1285,11 @@ namespace AlveTra.Port.IO
                 _port.Disposed += new EventHandler(OnPortDisposed);
                 _port.ErrorReceived += new SerialErrorReceivedEventHandler(OnPortError);
                 _port.Open();
+                // Mono never raises DataReceived: there a read loop hands arrived bytes to it.
+                if (Type.GetType("Mono.Runtime") != null)
+                {
+                    new Thread(ReadLoop) { IsBackground = true }.Start(_port);
+                }
             }
             catch (Exception ex)
             {
@@ -1289,6 +1299,38 @@ namespace AlveTra.Port.IO
             }
             return
                 true;
+        }
+
+        /// <summary>
+        /// Stands in for the DataReceived event where the runtime raises none: calls OnDataReceived
+        /// each time more bytes wait on the port it was started for, until that port closes.
+        /// </summary>
+        private void ReadLoop(object port)
+        {
+            SerialPort serialPort = (SerialPort)port;
+            int seen = 0;
+            try
+            {
+                while (serialPort.IsOpen)
+                {
+                    int arrived = serialPort.BytesToRead;
+                    if (arrived > seen)
+                    {
+                        OnDataReceived(serialPort, null);
+                        arrived = serialPort.BytesToRead;
+                    }
+                    else
+                    {
+                        Thread.Sleep(1);
+                    }
+                    seen = arrived;
+                }
+            }
+            catch (Exception ex)
+            {
+                // The port was closed between the check and the read.
+                _traceSource.TraceEvent(TraceEventType.Verbose, 0, ex.ToString());
+            }
         }
 
         private void OnPortError(object sender, SerialErrorReceivedEventArgs e)

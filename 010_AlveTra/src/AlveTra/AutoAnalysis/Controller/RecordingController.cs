@@ -219,7 +219,7 @@ namespace AlveTra.AutoAnalysis.Controller
             MainForm.FitSpeed = tbbFitSpeed.Enabled =
                 !document.IsPlaying() && document.StripChartViewer.Charts[0].Count > 1;
 
-            if (document.Status == DocumentStatus.Online)
+            if (document.Status == DocumentStatus.Incomplete)
             {
                 switch (document.ProcessingStatus)
                 {

@@ -20,7 +20,6 @@ namespace AlveTra.AutoAnalysis
 				format.LineAlignment = StringAlignment.Center;
 				e.Graphics.DrawString(text, e.Font, SystemBrushes.ControlText, e.Bounds, format);
 			}
-			page.ToolTipText = text;
 		}
 	}
 }

@@ -87,6 +87,7 @@ namespace AlveTra.AutoAnalysis.Labels
                     case LabelType.Average:
                         ckbAverage.Checked = true;
                         break;
+                    case LabelType.Special:
                     case LabelType.Current:
                         break;
                     default:

@@ -292,8 +292,9 @@ namespace AlveTra.AutoAnalysis.Labels
 			EditorLabel editorLabel = new EditorLabel(this.FormatString,
 													  labelColor,
 													  lineColor,
-													  _axis.LabelFromChart(labelValue),
-													  customId);
+													  LabelType.Special,
+													  _axis.LabelFromChart(labelValue));
+			editorLabel.CustomId = customId;
 			_editorLabels.Add(editorLabel);
 		}
 
@@ -341,15 +342,15 @@ namespace AlveTra.AutoAnalysis.Labels
 				if (label.LabelType == LabelType.Special)
 				{
 					customId = label.CustomId;
-					// Ids 0 to 2 are the high markers and 3 to 5 the low ones. The !Checked guard
+					// Ids 0 to 2 are the low markers and 3 to 5 the high ones. The !Checked guard
 					// makes the handler fire once per group, not once per label.
-					if (customId >= 0 && customId < 3 &&
+					if (customId >= 3 && customId < 6 &&
 						!this.chbHighVoltageLabels.Checked)
 					{
 						this.chbHighVoltageLabels.Checked = true;
 					}
 
-					if (customId >= 3 && customId < 6 &&
+					if (customId >= 0 && customId < 3 &&
 						!this.chbLowVoltageLabels.Checked)
 					{
 						this.chbLowVoltageLabels.Checked = true;
@@ -359,8 +360,8 @@ namespace AlveTra.AutoAnalysis.Labels
 		}
 
 		/// <summary>
-		/// Checking adds markers with ids 0 to 2, and unchecking removes those ids. Decay only uses
-		/// 0 and 1, so removing 2 finds nothing. Document types other than VoltageGen and Decay
+		/// Checking adds markers with ids 3 to 5, and unchecking removes those ids. Decay only uses
+		/// 3 and 4, so removing 5 finds nothing. Document types other than VoltageGen and Decay
 		/// fall through to removal, so checking the box adds nothing for them.
 		/// </summary>
 		private void chbHighVoltageLabels_CheckedChanged(object sender, System.EventArgs e)
@@ -386,23 +387,23 @@ namespace AlveTra.AutoAnalysis.Labels
 
 								// Markers sit at three deviations around the mean. For example, an
 								// average of 50 with a deviation of 2 gives 44, 50 and 56.
-								AddSpecialLabel(avg - (3 * deviation), 0 , highPointsLabelColor, highPointsLineColor);
-								AddSpecialLabel(avg, 1, highPointsLabelColor, highPointsLineColor);
-								AddSpecialLabel(avg + (3 * deviation), 2, highPointsLabelColor, highPointsLineColor);
+								AddSpecialLabel(avg - (3 * deviation), 3 , highPointsLabelColor, highPointsLineColor);
+								AddSpecialLabel(avg, 4, highPointsLabelColor, highPointsLineColor);
+								AddSpecialLabel(avg + (3 * deviation), 5, highPointsLabelColor, highPointsLineColor);
 							}
 							// With no data nothing is added, but the box stays checked.
 							return;
 						case DocumentType.Decay:
-							AddSpecialLabel(_resetValue, 0 , highPointsLabelColor, highPointsLineColor);
-							AddSpecialLabel(_cutoffValue, 1, highPointsLabelColor, highPointsLineColor);
+							AddSpecialLabel(_resetValue, 3 , highPointsLabelColor, highPointsLineColor);
+							AddSpecialLabel(_cutoffValue, 4, highPointsLabelColor, highPointsLineColor);
 							return;
 					}
 				}
 
 				// Remove the labels
-				RemoveSpecialLabel(0);
-				RemoveSpecialLabel(1);
-				RemoveSpecialLabel(2);
+				RemoveSpecialLabel(3);
+				RemoveSpecialLabel(4);
+				RemoveSpecialLabel(5);
 			}
 		}
 
@@ -427,24 +428,24 @@ namespace AlveTra.AutoAnalysis.Labels
 																			  float.NaN,
 																			  out avg);		
 
-								AddSpecialLabel(avg - (3 * deviation), 3 , lowPointsLabelColor, lowPointsLineColor);
-								AddSpecialLabel(avg, 4, lowPointsLabelColor, lowPointsLineColor);
-								AddSpecialLabel(avg + (3 * deviation), 5, lowPointsLabelColor, lowPointsLineColor);
+								AddSpecialLabel(avg - (3 * deviation), 0 , lowPointsLabelColor, lowPointsLineColor);
+								AddSpecialLabel(avg, 1, lowPointsLabelColor, lowPointsLineColor);
+								AddSpecialLabel(avg + (3 * deviation), 2, lowPointsLabelColor, lowPointsLineColor);
 							}
 							return;
 						case DocumentType.Decay:
 							// Low decay markers mirror the high ones below zero, so a reset of 100
 							// gives -100.
-							AddSpecialLabel(-_resetValue, 3 , lowPointsLabelColor, lowPointsLineColor);
-							AddSpecialLabel(-_cutoffValue, 4, lowPointsLabelColor, lowPointsLineColor);
+							AddSpecialLabel(-_resetValue, 0 , lowPointsLabelColor, lowPointsLineColor);
+							AddSpecialLabel(-_cutoffValue, 1, lowPointsLabelColor, lowPointsLineColor);
 							return;
 					}	
 				}
 
 				// Remove the labels
-				RemoveSpecialLabel(3);
-				RemoveSpecialLabel(4);
-				RemoveSpecialLabel(5);
+				RemoveSpecialLabel(0);
+				RemoveSpecialLabel(1);
+				RemoveSpecialLabel(2);
 			}
 		}
 

@@ -3148,7 +3148,7 @@ namespace AlveTra.AutoAnalysis
 						_document.RefreshReport();
 					}
 
-					if (_document.Status != DocumentStatus.Captured)
+					if (_document.Status != DocumentStatus.Incomplete)
 						return;
 
 					var collection = _document.StripChartViewer.LeftAxes[0].Labels;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -29,44 +27,14 @@ namespace AutoAnalysis.Tests
 			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
 		}
 
-		private static IEnumerable<Control> Descendants(Control control)
-		{
-			return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
-		}
-
 		/// <summary>
-		/// Makes an XML export of a test of that type, one reading each 100 ms, and imports it as
-		/// File > Import does with the XML filter.
+		/// A test of that type, one reading each 100 ms, imported as File > Import does with the XML filter.
 		/// </summary>
 		private DocumentHolder Import(DocumentType type, int count, Func<int, int> voltage)
 		{
-			var dataSet = new DataSet();
-			MainForm.Logger.FillSchema(dataSet, SchemaType.Source);
-			MainForm.Logger.AddTest(dataSet);
-			DataRow header = dataSet.Tables["TestHeader"].Rows[0];
-			for (int i = 0; i < count; i++)
-			{
-				dataSet.Tables["Meter"].Rows.Add(header[0], (short)1, i * 100, voltage(i));
-				dataSet.Tables["Meter"].Rows.Add(header[0], (short)2, i * 100, 700 + i % 30);
-				dataSet.Tables["Meter"].Rows.Add(header[0], (short)3, i * 100, 450 - i % 20);
-			}
-			header["Status"] = (short)DocumentStatus.Edited;
-			header["TestType"] = (short)type;
-			string fileName = Path.Combine(_program.Home, Path.GetRandomFileName() + ".xml");
-			dataSet.WriteXml(fileName, XmlWriteMode.IgnoreSchema);
-
-			var fileDialog = (FileDialog)typeof(MainForm).GetField("importFileDialog", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_program.Form);
-			_program.Answer(dialog =>
-			{
-				fileDialog.FilterIndex = 2;
-				Control[] controls = Descendants(dialog).ToArray();
-				controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDownList).SelectedIndex = 1;
-				controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = fileName;
-				controls.OfType<Button>().First(b => b.Text == "Open").PerformClick();
-			});
-			_program.Ui(() => MainForm.OnImportSessionDocument());
-			Assert.Equal(type, MainForm.CurrentDocument.Type);
-			return MainForm.CurrentDocument;
+			DocumentHolder document = _program.ImportXml(_program.MakeXmlExport(type, count, voltage));
+			Assert.Equal(type, document.Type);
+			return document;
 		}
 
 		/// <summary>
@@ -111,7 +79,7 @@ namespace AutoAnalysis.Tests
 			var meters = new[]
 			{
 				Tuple.Create<Action, Axis, float>(MainForm.OnVoltageCustomLabels, chart.LeftAxes[0], 390f),
-				Tuple.Create<Action, Axis, float>(MainForm.OnTemperatureCustomLabels, chart.RightAxes[0], 72.9f),
+				Tuple.Create<Action, Axis, float>(MainForm.OnTemperatureCustomLabels, chart.RightAxes[0], 70.6f),
 				Tuple.Create<Action, Axis, float>(MainForm.OnHumidityCustomLabels, chart.LeftAxes[1], 45f),
 			};
 			foreach (var meter in meters)

@@ -20,8 +20,6 @@ namespace AlveTra.AutoAnalysis
 		Edited = 1,
 		Analyzed = 2,
 		Processed = 3,
-		Captured,
-		Online,
 		Preview
 	}
 

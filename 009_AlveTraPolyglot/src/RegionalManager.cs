@@ -302,7 +302,7 @@ namespace AlveTra.Polyglot
                     // Strips the parent path and leading separator, leaving just the folder name
                     // to try as a culture.
                     string possibleCulture = dir.Substring(workingFolder.Length, dir.Length - workingFolder.Length);
-                    if (possibleCulture[0] == '\\')
+                    if (possibleCulture[0] == Path.DirectorySeparatorChar)
                     {
                         possibleCulture = possibleCulture.Substring(1, possibleCulture.Length - 1);
                     }

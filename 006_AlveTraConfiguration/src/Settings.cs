@@ -17,8 +17,8 @@ namespace AlveTra.Configuration
         /// </summary>
         public Settings()
         {
-            this.FirstLoadDeviceControlTemeratureUnit = false;
-            this.FirstLoadPrintOptionsTemeratureUnit = false;
+            this.FirstLoadDeviceControlTemeratureUnit = true;
+            this.FirstLoadPrintOptionsTemeratureUnit = true;
             // The default unit follows the current region's measurement system: metric regions get
             // 'C', others get 'F'. The XML serializer runs this constructor before it applies the
             // saved attributes, so a saved value replaces this default.

@@ -41,6 +41,9 @@ namespace AutoAnalysis.Tests
 				"<Settings ShowStartScreen=\"false\" ShowMissingRegInfo=\"true\" UserName=\"\" CompanyName=\"\" />");
 			File.WriteAllText(Path.Combine(Home, "Autoanalysis", "RegionalSettings.xml"),
 				"<RegionalSettings SelectedLanguage=\"en\" TermeratureScale=\"Fahrenheit\"><SupportedLanguages /></RegionalSettings>");
+			// Mono keeps its registry under the home the process started with: the names start blank.
+			RegistryReader.SetRegistryValue("UserName", string.Empty);
+			RegistryReader.SetRegistryValue("CompanyName", string.Empty);
 			_ui = new Thread(() =>
 			{
 				var timer = new System.Windows.Forms.Timer { Interval = 100 };

@@ -5,6 +5,8 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Drawing.Printing;
+using System.IO;
+using System.Text;
 using System.Windows.Forms;
 
 using CrystalDecisions.CrystalReports.Engine;
@@ -155,8 +157,8 @@ namespace CrystalDecisions.Windows.Forms
 		}
 
 		/// <summary>
-		/// Asks for a file and saves the page as a PNG or BMP image, or the report's data as
-		/// tab-separated text for a spreadsheet, by the chosen file type.
+		/// Asks for a file and saves the page as a PNG or BMP image or a rich text document, or
+		/// the report's data as tab-separated text for a spreadsheet, by the chosen file type.
 		/// </summary>
 		public void ExportReport()
 		{
@@ -170,7 +172,7 @@ namespace CrystalDecisions.Windows.Forms
 			using (SaveFileDialog dialog = new SaveFileDialog())
 			{
 				dialog.Title = "Export Report";
-				dialog.Filter = "PNG image (*.png)|*.png|Bitmap image (*.bmp)|*.bmp"
+				dialog.Filter = "PNG image (*.png)|*.png|Bitmap image (*.bmp)|*.bmp|Rich Text Format (*.rtf)|*.rtf"
 					+ (report != null ? "|Excel file, tab-separated text (*.xls)|*.xls" : String.Empty);
 				dialog.FilterIndex = 1;
 				dialog.AddExtension = true;
@@ -247,7 +249,7 @@ namespace CrystalDecisions.Windows.Forms
 			}
 		}
 
-		/// <summary>Writes the page image (filter 1 PNG, 2 BMP) or the data (3) to a file.</summary>
+		/// <summary>Writes the page (filter 1 PNG, 2 BMP, 3 RTF) or the data (4) to a file.</summary>
 		internal void SaveTo(string fileName, int filterIndex)
 		{
 			switch (filterIndex)
@@ -256,11 +258,27 @@ namespace CrystalDecisions.Windows.Forms
 					_page.Save(fileName, ImageFormat.Bmp);
 					break;
 				case 3:
+					SaveRichText(fileName);
+					break;
+				case 4:
 					((ReportDocument)_reportSource).ExportToDisk(ExportFormatType.Excel, fileName);
 					break;
 				default:
 					_page.Save(fileName, ImageFormat.Png);
 					break;
+			}
+		}
+
+		/// <summary>Writes a rich text document holding the page as a PNG picture at its size.</summary>
+		private void SaveRichText(string fileName)
+		{
+			using (MemoryStream png = new MemoryStream())
+			{
+				_page.Save(png, ImageFormat.Png);
+				// A picture's goal size is in twips; the page is drawn at 96 dpi, 15 twips a pixel.
+				File.WriteAllText(fileName, "{\\rtf1\\ansi{\\pict\\pngblip\\picw" + _page.Width + "\\pich" + _page.Height
+					+ "\\picwgoal" + _page.Width * 15 + "\\pichgoal" + _page.Height * 15 + "\n"
+					+ BitConverter.ToString(png.ToArray()).Replace("-", String.Empty) + "}}", Encoding.ASCII);
 			}
 		}
 

@@ -40,7 +40,7 @@ namespace AutoAnalysis.Tests
 			Assert.Equal(150, imported.DataSet.Tables["Meter"].Rows.Count);
 
 			string exported = _program.TempFile(".xml");
-			_program.AnswerFileDialog("exportFileDialog", exported, 2);
+			_program.AnswerFileDialog(exported, 2);
 			_program.Ui(() => MainForm.OnExportSessionDocument());
 			DocumentHolder again = _program.ImportXml(exported);
 			Assert.Equal(Rows(imported), Rows(again));
@@ -73,7 +73,7 @@ namespace AutoAnalysis.Tests
 				document.DocPrintOptions.PrintMaxRefLines = true;
 			});
 			string fileName = _program.TempFile(".aad");
-			_program.AnswerFileDialog("saveFileDialog", fileName);
+			_program.AnswerFileDialog(fileName);
 			Assert.True(_program.Ui(() => MainForm.OnSaveAsSessionDocument()));
 			Assert.False(document.Modified);
 			_program.Ui(() => MainForm.OnCloseSessionDocument());
@@ -128,7 +128,7 @@ namespace AutoAnalysis.Tests
 			DocumentHolder document = _program.ImportXml(MakeXmlExport());
 			_program.Ui(() => document.Technician = "Excel tester");
 			string exported = _program.TempFile(".xls");
-			_program.AnswerFileDialog("exportFileDialog", exported, 1);
+			_program.AnswerFileDialog(exported, 1);
 			_program.Ui(() => MainForm.OnExportSessionDocument());
 			string text = File.ReadAllText(exported);
 			Assert.Contains("Excel tester", text);
@@ -163,7 +163,7 @@ namespace AutoAnalysis.Tests
 			string book = _program.TempFile(".csv");
 			File.WriteAllLines(book, new[] { "Time [ms],Voltage [V]" }.Concat(Enumerable.Range(0, 10).Select(i => (i * 100) + "," + (i * 7 - 20))));
 			int count = _program.Documents.Count;
-			_program.AnswerFileDialog("importFileDialog", book, 1);
+			_program.AnswerFileDialog(book, 1);
 			_program.Hold();
 			_program.Form.BeginInvoke(new Action(MainForm.OnImportSessionDocument));
 			for (int wait = 0; wait < 100 && _program.Held == null; wait++)

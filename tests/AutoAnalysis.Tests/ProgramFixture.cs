@@ -86,7 +86,10 @@ namespace AutoAnalysis.Tests
 			Answer(dialog => Held = dialog);
 		}
 
-		public Form Held { get; private set; }
+		/// <summary>
+		/// The dialog left open by Hold, until the test lets it go (null).
+		/// </summary>
+		public Form Held { get; set; }
 
 		public ArrayList Documents
 		{
@@ -104,14 +107,12 @@ namespace AutoAnalysis.Tests
 		}
 
 		/// <summary>
-		/// Answers MainForm's file dialog of that name as a user does: the filter, the file name, Open/Save.
+		/// Answers the next file dialog as a user does: the filter, the file name, Open/Save.
 		/// </summary>
-		public void AnswerFileDialog(string dialogField, string fileName, int filterIndex = 1)
+		public void AnswerFileDialog(string fileName, int filterIndex = 1)
 		{
-			var fileDialog = (FileDialog)typeof(MainForm).GetField(dialogField, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Form);
 			Answer(dialog =>
 			{
-				fileDialog.FilterIndex = filterIndex;
 				Control[] controls = Descendants(dialog).ToArray();
 				controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDownList).SelectedIndex = filterIndex - 1;
 				controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = fileName;
@@ -149,7 +150,7 @@ namespace AutoAnalysis.Tests
 		public DocumentHolder ImportXml(string fileName)
 		{
 			int count = Documents.Count;
-			AnswerFileDialog("importFileDialog", fileName, 2);
+			AnswerFileDialog(fileName, 2);
 			Ui(() => MainForm.OnImportSessionDocument());
 			Assert.True(count + 1 == Documents.Count, string.Join("\n", Dialogs));
 			return MainForm.CurrentDocument;

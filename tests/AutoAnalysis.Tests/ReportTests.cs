@@ -29,33 +29,9 @@ namespace AutoAnalysis.Tests
 			_program = program;
 		}
 
-		private string TempFile(string extension)
-		{
-			return Path.Combine(_program.Home, Path.GetRandomFileName() + extension);
-		}
-
 		private static T Field<T>(object owner, string name)
 		{
 			return (T)owner.GetType().GetField(name, Private).GetValue(owner);
-		}
-
-		private static IEnumerable<Control> Descendants(Control control)
-		{
-			return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
-		}
-
-		/// <summary>
-		/// Answers the next file dialog: picks the filter, types the name and presses its button.
-		/// </summary>
-		private void AnswerFileDialog(string fileName, int filterIndex)
-		{
-			_program.Answer(dialog =>
-			{
-				Control[] controls = Descendants(dialog).ToArray();
-				controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDownList).SelectedIndex = filterIndex - 1;
-				controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = fileName;
-				controls.OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
-			});
 		}
 
 		/// <summary>
@@ -83,10 +59,10 @@ namespace AutoAnalysis.Tests
 				dataSet.Tables["Meter"].Rows.Add(header[0], (short)1, i * 100, (int)(900 * Math.Sin(i / 8.0)));
 				dataSet.Tables["Meter"].Rows.Add(header[0], (short)2, i * 100, 700);
 			}
-			string fileName = TempFile(".xml");
+			string fileName = _program.TempFile(".xml");
 			dataSet.WriteXml(fileName, XmlWriteMode.IgnoreSchema);
 
-			AnswerFileDialog(fileName, 2);
+			_program.AnswerFileDialog(fileName, 2);
 			_program.Ui(() => MainForm.OnImportSessionDocument());
 			DocumentHolder document = MainForm.CurrentDocument;
 			Assert.True(document != null && document.Type == type, string.Join("\n", _program.Dialogs));
@@ -233,10 +209,10 @@ namespace AutoAnalysis.Tests
 			Assert.NotEqual(before, Image(Shown(document).Item2, 1));
 
 			// Print: no printer here, so the page is saved instead.
-			string page = TempFile(".png");
+			string page = _program.TempFile(".png");
 			_program.Answer(options => Field<Button>(options, "btnPrint").PerformClick());
 			_program.Answer(dialog => dialog.DialogResult = DialogResult.Yes);
-			AnswerFileDialog(page, 1);
+			_program.AnswerFileDialog(page, 1);
 			ClickMenu("mitPrintOptions");
 			Assert.Contains("No printer", _program.Dialogs[_program.Dialogs.Count - 2]);
 			// The general test's report is a landscape page.
@@ -244,8 +220,8 @@ namespace AutoAnalysis.Tests
 				Assert.True(image.Width > image.Height);
 
 			// Export report, as the menu says, to RTF: the page as a picture.
-			string rtf = TempFile(".rtf");
-			AnswerFileDialog(rtf, 3);
+			string rtf = _program.TempFile(".rtf");
+			_program.AnswerFileDialog(rtf, 3);
 			ClickMenu("mitExportReport");
 			string text = File.ReadAllText(rtf);
 			Assert.StartsWith(@"{\rtf1", text);
@@ -304,7 +280,7 @@ namespace AutoAnalysis.Tests
 			}
 			finally
 			{
-				typeof(ProgramFixture).GetProperty("Held").SetValue(_program, null);
+				_program.Held = null;
 			}
 			Assert.Equal(before.VoltageFitParams, document.DocPrintOptions.VoltageFitParams);
 			Assert.Equal(before.TimeFitParams, document.DocPrintOptions.TimeFitParams);

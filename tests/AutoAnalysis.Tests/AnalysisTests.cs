@@ -21,11 +21,6 @@ namespace AutoAnalysis.Tests
 			_program = program;
 		}
 
-		private static T Field<T>(object owner, string name)
-		{
-			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-		}
-
 		/// <summary>
 		/// Moves the chart's tracking cross to the screen point of a reading and clicks there, as the
 		/// mouse does.
@@ -105,8 +100,8 @@ namespace AutoAnalysis.Tests
 			DocumentHolder document = _program.ImportXml(_program.MakeXmlExport(DocumentType.VoltageGen, 300,
 				i => (int)(-800 * Math.Cos(2 * Math.PI * i / 100))));
 			EditingControlForm editor = _program.Ui(() => { MainForm.OnShowChargeAnalysisDialog(); return MainForm.EditingControlDialog; });
-			_program.Ui(() => Field<NumericUpDown>(editor, "nudStepCycles").Value = 3);
-			_program.Ui(() => Field<Button>(editor, "btnChargeAnalysis").PerformClick());
+			_program.Ui(() => ProgramFixture.Field<NumericUpDown>(editor, "nudStepCycles").Value = 3);
+			_program.Ui(() => ProgramFixture.Field<Button>(editor, "btnChargeAnalysis").PerformClick());
 
 			Assert.Equal(DocumentStatus.Analyzed, document.Status);
 			Assert.Equal(3, document.StepCycles);
@@ -114,7 +109,7 @@ namespace AutoAnalysis.Tests
 			Assert.Equal(6, extrema.Count);
 			Assert.Equal(new[] { true, false, true, false, true, false }, Enumerable.Range(0, 6).Select(i => extrema[i].IsMaximum));
 
-			_program.Ui(() => Field<Button>(editor, "btnChargeClear").PerformClick());
+			_program.Ui(() => ProgramFixture.Field<Button>(editor, "btnChargeClear").PerformClick());
 			Assert.Equal(DocumentStatus.Edited, document.Status);
 			Assert.Empty(document.StripChartViewer.Extrema);
 		}
@@ -128,16 +123,16 @@ namespace AutoAnalysis.Tests
 			EditingControlForm editor = _program.Ui(() => { MainForm.OnShowDecayAnalysisDialog(); return MainForm.EditingControlDialog; });
 			_program.Ui(() =>
 			{
-				Field<NumericUpDown>(editor, "nudReset").Value = 900;
-				Field<NumericUpDown>(editor, "nudCutoff").Value = 100;
-				Field<Button>(editor, "btnDecayAnalysis").PerformClick();
+				ProgramFixture.Field<NumericUpDown>(editor, "nudReset").Value = 900;
+				ProgramFixture.Field<NumericUpDown>(editor, "nudCutoff").Value = 100;
+				ProgramFixture.Field<Button>(editor, "btnDecayAnalysis").PerformClick();
 			});
 
 			Assert.Equal(DocumentStatus.Analyzed, document.Status);
 			Assert.Equal(6, document.StripChartViewer.Extrema.Count);
 			Assert.Equal(900, document.ResetVoltage);
 
-			_program.Ui(() => Field<Button>(editor, "btnDecayClear").PerformClick());
+			_program.Ui(() => ProgramFixture.Field<Button>(editor, "btnDecayClear").PerformClick());
 			Assert.Equal(DocumentStatus.Edited, document.Status);
 		}
 
@@ -147,8 +142,8 @@ namespace AutoAnalysis.Tests
 			DocumentHolder document = _program.ImportXml(_program.MakeXmlExport(DocumentType.VoltageGen, 300,
 				i => (int)(-800 * Math.Cos(2 * Math.PI * i / 100))));
 			EditingControlForm editor = _program.Ui(() => { MainForm.OnShowChargeAnalysisDialog(); return MainForm.EditingControlDialog; });
-			_program.Ui(() => Field<NumericUpDown>(editor, "nudStepCycles").Value = 3);
-			_program.Ui(() => Field<Button>(editor, "btnChargeAnalysis").PerformClick());
+			_program.Ui(() => ProgramFixture.Field<NumericUpDown>(editor, "nudStepCycles").Value = 3);
+			_program.Ui(() => ProgramFixture.Field<Button>(editor, "btnChargeAnalysis").PerformClick());
 			_program.Ui(() => MainForm.OnFitSpeed());
 			int count = document.StripChartViewer.Extrema.Count;
 
@@ -177,9 +172,9 @@ namespace AutoAnalysis.Tests
 			EditingControlForm editor = _program.Ui(() => { MainForm.OnShowDecayAnalysisDialog(); return MainForm.EditingControlDialog; });
 			_program.Ui(() =>
 			{
-				Field<NumericUpDown>(editor, "nudReset").Value = 900;
-				Field<NumericUpDown>(editor, "nudCutoff").Value = 100;
-				Field<Button>(editor, "btnDecayAnalysis").PerformClick();
+				ProgramFixture.Field<NumericUpDown>(editor, "nudReset").Value = 900;
+				ProgramFixture.Field<NumericUpDown>(editor, "nudCutoff").Value = 100;
+				ProgramFixture.Field<Button>(editor, "btnDecayAnalysis").PerformClick();
 			});
 
 			// Only the third pulse, at 20 s, lies after the left trim.

@@ -20,12 +20,12 @@ namespace AutoAnalysis.Tests
 
 		private static void Click(Form dialog, string button)
 		{
-			LoggerDevice.Field<Button>(dialog, button).PerformClick();
+			ProgramFixture.Field<Button>(dialog, button).PerformClick();
 		}
 
 		private static void Enter(Form dialog, string box, decimal value)
 		{
-			LoggerDevice.Field<NumericUpDown>(dialog, box).Value = value;
+			ProgramFixture.Field<NumericUpDown>(dialog, box).Value = value;
 		}
 
 		[Fact]
@@ -38,7 +38,7 @@ namespace AutoAnalysis.Tests
 				_program.Answer(dialog =>
 				{
 					Click(dialog, "btnVoltageSetZero");
-					var rates = LoggerDevice.Field<ComboBox>(dialog, "cmbSamplingRates");
+					var rates = ProgramFixture.Field<ComboBox>(dialog, "cmbSamplingRates");
 					rates.SelectedItem = "100";
 					Click(dialog, "btnSamplingRateSet");
 					rates.SelectedIndex = -1;
@@ -48,14 +48,14 @@ namespace AutoAnalysis.Tests
 					Click(dialog, "btnHumiditySet");
 					Click(dialog, "btnHumidityReset");
 					// 77 F is sent as 25.0 C, in tenths.
-					LoggerDevice.Field<RadioButton>(dialog, "_optFahrenheit").Checked = true;
+					ProgramFixture.Field<RadioButton>(dialog, "_optFahrenheit").Checked = true;
 					Enter(dialog, "nudTemperatureOffset", 77m);
 					Click(dialog, "btnTemperatureSet");
-					LoggerDevice.Field<RadioButton>(dialog, "_optCelcius").Checked = true;
+					ProgramFixture.Field<RadioButton>(dialog, "_optCelcius").Checked = true;
 					Enter(dialog, "nudTemperatureOffset", 21.5m);
 					Click(dialog, "btnTemperatureSet");
 					Click(dialog, "btnTemperatureReset");
-					var clock = LoggerDevice.Field<Label>(dialog, "lblDeviceTime");
+					var clock = ProgramFixture.Field<Label>(dialog, "lblDeviceTime");
 					Click(dialog, "btnSetDeviceTime");
 					set = DateTime.Parse(clock.Text);
 					Click(dialog, "btnReadDeviceTime");

@@ -26,12 +26,12 @@ namespace AutoAnalysis.Tests
 				DateTime[] listed = null;
 				_program.Answer(dialog =>
 				{
-					LoggerDevice.Field<Button>(dialog, "btnRead").PerformClick();
-					var tests = LoggerDevice.Field<CheckedListBox>(dialog, "clbAvailableTests");
+					ProgramFixture.Field<Button>(dialog, "btnRead").PerformClick();
+					var tests = ProgramFixture.Field<CheckedListBox>(dialog, "clbAvailableTests");
 					listed = tests.Items.Cast<object>().Select(item => DateTime.Parse(item.ToString())).ToArray();
 					tests.SetItemChecked(1, true);
 					tests.SelectedIndex = 1;
-					LoggerDevice.Field<Button>(dialog, "btnOk").PerformClick();
+					ProgramFixture.Field<Button>(dialog, "btnOk").PerformClick();
 				});
 				_program.Ui(() => MainForm.OnImportFromDevice());
 

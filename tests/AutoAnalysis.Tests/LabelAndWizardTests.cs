@@ -22,11 +22,6 @@ namespace AutoAnalysis.Tests
 			_program = program;
 		}
 
-		private static T Field<T>(object owner, string name)
-		{
-			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-		}
-
 		/// <summary>
 		/// A test of that type, one reading each 100 ms, imported as File > Import does with the XML filter.
 		/// </summary>
@@ -60,9 +55,9 @@ namespace AutoAnalysis.Tests
 			DocumentHolder document = Import(DocumentType.General, 50, i => i);
 			_program.Answer(dialog =>
 			{
-				Field<NumericUpDown>(dialog, "nudVoltageScaleFactor").Value = 2;
-				Field<NumericUpDown>(dialog, "nudTemperatureScaleFactor").Value = 2.5m;
-				Field<NumericUpDown>(dialog, "nudHumidityScaleFactor").Value = 0.5m;
+				ProgramFixture.Field<NumericUpDown>(dialog, "nudVoltageScaleFactor").Value = 2;
+				ProgramFixture.Field<NumericUpDown>(dialog, "nudTemperatureScaleFactor").Value = 2.5m;
+				ProgramFixture.Field<NumericUpDown>(dialog, "nudHumidityScaleFactor").Value = 0.5m;
 				dialog.DialogResult = DialogResult.OK;
 			});
 			_program.Ui(() => MainForm.OnScaleFactors());
@@ -86,12 +81,12 @@ namespace AutoAnalysis.Tests
 			{
 				_program.Answer(dialog =>
 				{
-					Field<CheckBox>(dialog, "ckbMaximum").Checked = true;
-					Field<Button>(dialog, "btnAdd").PerformClick();
+					ProgramFixture.Field<CheckBox>(dialog, "ckbMaximum").Checked = true;
+					ProgramFixture.Field<Button>(dialog, "btnAdd").PerformClick();
 					((LabelCollectionEditorForm)dialog).EditorLabels.Cast<EditorLabel>().Single(l => l.LabelType == LabelType.General).Value = 33;
 					// Only a label the user added can be removed.
-					Field<ListBox>(dialog, "lsbLabelValues").SelectedItem = ((LabelCollectionEditorForm)dialog).EditorLabels.Cast<EditorLabel>().Single(l => l.LabelType == LabelType.Maximum);
-					Field<Button>(dialog, "btnRemove").PerformClick();
+					ProgramFixture.Field<ListBox>(dialog, "lsbLabelValues").SelectedItem = ((LabelCollectionEditorForm)dialog).EditorLabels.Cast<EditorLabel>().Single(l => l.LabelType == LabelType.Maximum);
+					ProgramFixture.Field<Button>(dialog, "btnRemove").PerformClick();
 					dialog.DialogResult = DialogResult.OK;
 				});
 				_program.Ui(meter.Item1);
@@ -117,8 +112,8 @@ namespace AutoAnalysis.Tests
 			bool[] shown = null;
 			_program.Answer(dialog =>
 			{
-				shown = new[] { Field<CheckBox>(dialog, "chbHighVoltageLabels").Checked, Field<CheckBox>(dialog, "chbLowVoltageLabels").Checked };
-				Field<CheckBox>(dialog, "chbLowVoltageLabels").Checked = false;
+				shown = new[] { ProgramFixture.Field<CheckBox>(dialog, "chbHighVoltageLabels").Checked, ProgramFixture.Field<CheckBox>(dialog, "chbLowVoltageLabels").Checked };
+				ProgramFixture.Field<CheckBox>(dialog, "chbLowVoltageLabels").Checked = false;
 				dialog.DialogResult = DialogResult.OK;
 			});
 			_program.Ui(() => MainForm.OnVoltageAnalysisLabels());
@@ -162,9 +157,9 @@ namespace AutoAnalysis.Tests
 		{
 			_program.Answer(dialog =>
 			{
-				choose(Field<SessionWizardPage[]>(dialog, "_pages"), Field<Button>(dialog, "btnNext"));
-				Assert.True(Field<Button>(dialog, "btnFinish").Enabled);
-				Field<Button>(dialog, "btnFinish").PerformClick();
+				choose(ProgramFixture.Field<SessionWizardPage[]>(dialog, "_pages"), ProgramFixture.Field<Button>(dialog, "btnNext"));
+				Assert.True(ProgramFixture.Field<Button>(dialog, "btnFinish").Enabled);
+				ProgramFixture.Field<Button>(dialog, "btnFinish").PerformClick();
 			});
 			_program.Ui(() => MainForm.OnShowSessionWizard());
 		}
@@ -176,15 +171,15 @@ namespace AutoAnalysis.Tests
 			DocumentHolder document = MainForm.CurrentDocument;
 			AnswerWizard((pages, next) =>
 			{
-				Field<ComboBox>(pages[0], "cmbTestType").SelectedIndex = (int)DocumentType.VoltageGen;
+				ProgramFixture.Field<ComboBox>(pages[0], "cmbTestType").SelectedIndex = (int)DocumentType.VoltageGen;
 				next.PerformClick();
-				Field<NumericUpDown>(pages[1], "nudAnticipatedSteps").Value = 12;
+				ProgramFixture.Field<NumericUpDown>(pages[1], "nudAnticipatedSteps").Value = 12;
 				next.PerformClick();
-				Field<TextBox>(pages[3], "txbTechnician").Text = "Bea";
-				Field<TextBox>(pages[3], "txbMaterialDescription").Text = "Nylon carpet";
+				ProgramFixture.Field<TextBox>(pages[3], "txbTechnician").Text = "Bea";
+				ProgramFixture.Field<TextBox>(pages[3], "txbMaterialDescription").Text = "Nylon carpet";
 				next.PerformClick();
-				Field<TextBox>(pages[4], "txbCity").Text = "Springfield";
-				Field<ComboBox>(pages[4], "cmbState").SelectedItem = "IL";
+				ProgramFixture.Field<TextBox>(pages[4], "txbCity").Text = "Springfield";
+				ProgramFixture.Field<ComboBox>(pages[4], "cmbState").SelectedItem = "IL";
 			});
 			Assert.Same(document, MainForm.CurrentDocument);
 			Assert.Equal(DocumentType.VoltageGen, document.Type);
@@ -202,10 +197,10 @@ namespace AutoAnalysis.Tests
 			bool[] nextEnabled = null;
 			AnswerWizard((pages, next) =>
 			{
-				Field<ComboBox>(pages[0], "cmbTestType").SelectedIndex = (int)DocumentType.Decay;
+				ProgramFixture.Field<ComboBox>(pages[0], "cmbTestType").SelectedIndex = (int)DocumentType.Decay;
 				next.PerformClick();
 				bool before = next.Enabled;
-				Field<ComboBox>(pages[2], "cmbStandardValues").SelectedIndex = 1;
+				ProgramFixture.Field<ComboBox>(pages[2], "cmbStandardValues").SelectedIndex = 1;
 				nextEnabled = new[] { before, next.Enabled };
 				next.PerformClick();
 				next.PerformClick();
@@ -219,9 +214,9 @@ namespace AutoAnalysis.Tests
 			DocumentType shown = DocumentType.None;
 			AnswerWizard((pages, next) =>
 			{
-				shown = (DocumentType)Field<ComboBox>(pages[0], "cmbTestType").SelectedIndex;
+				shown = (DocumentType)ProgramFixture.Field<ComboBox>(pages[0], "cmbTestType").SelectedIndex;
 				next.PerformClick();
-				Field<CheckBox>(pages[2], "ckbCustom").Checked = true;
+				ProgramFixture.Field<CheckBox>(pages[2], "ckbCustom").Checked = true;
 				next.PerformClick();
 				next.PerformClick();
 			});

@@ -60,11 +60,6 @@ namespace AutoAnalysis.Tests
 			}
 		}
 
-		public static T Field<T>(object owner, string name)
-		{
-			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-		}
-
 		public void Dispose()
 		{
 			PortAmbasador.Instance.DataStopped -= OnDataStopped;

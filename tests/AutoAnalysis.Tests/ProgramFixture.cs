@@ -101,6 +101,14 @@ namespace AutoAnalysis.Tests
 			return Path.Combine(Home, Path.GetRandomFileName() + extension);
 		}
 
+		/// <summary>
+		/// A private field of a form or control of the program, as the user reaches its control.
+		/// </summary>
+		public static T Field<T>(object owner, string name)
+		{
+			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+		}
+
 		public static IEnumerable<Control> Descendants(Control control)
 		{
 			return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));

@@ -29,11 +29,6 @@ namespace AutoAnalysis.Tests
 			_program = program;
 		}
 
-		private static T Field<T>(object owner, string name)
-		{
-			return (T)owner.GetType().GetField(name, Private).GetValue(owner);
-		}
-
 		/// <summary>
 		/// Imports, through File > Import, an XML export of a test of that type whose voltage
 		/// readings swing between -900 and 900 V; released unless another status is given.
@@ -73,20 +68,20 @@ namespace AutoAnalysis.Tests
 		{
 			get
 			{
-				var holder = Field<Control>(_program.Form, "controllerHolder");
-				return Field<ListBox>(Field<Control>(holder, "_reportController"), "lsbReports");
+				var holder = ProgramFixture.Field<Control>(_program.Form, "controllerHolder");
+				return ProgramFixture.Field<ListBox>(ProgramFixture.Field<Control>(holder, "_reportController"), "lsbReports");
 			}
 		}
 
 		private void ClickMenu(string name)
 		{
-			_program.Ui(() => Field<MenuItem>(_program.Form, name).PerformClick());
+			_program.Ui(() => ProgramFixture.Field<MenuItem>(_program.Form, name).PerformClick());
 		}
 
 		/// <summary>The report the document's viewer shows: its layout name and the data bound to it.</summary>
 		private static Tuple<string, DataSet> Shown(DocumentHolder document)
 		{
-			Control viewer = Field<Control>(document.ReportViewer, "crystalReportViewer");
+			Control viewer = ProgramFixture.Field<Control>(document.ReportViewer, "crystalReportViewer");
 			object report = viewer.GetType().GetProperty("ReportSource").GetValue(viewer);
 			if (report == null)
 				return Tuple.Create<string, DataSet>(null, null);
@@ -118,8 +113,8 @@ namespace AutoAnalysis.Tests
 			Assert.Null(Image(document.DataSet, 1));
 
 			// The toolbar's toggle goes back to the strip chart and again to the same report.
-			var toolBar = Field<ToolBar>(_program.Form, "toolBar");
-			var toggle = Field<ToolBarButton>(_program.Form, "tbbReportView");
+			var toolBar = ProgramFixture.Field<ToolBar>(_program.Form, "toolBar");
+			var toggle = ProgramFixture.Field<ToolBarButton>(_program.Form, "tbbReportView");
 			MethodInfo click = typeof(MainForm).GetMethod("toolBar_ButtonClick", Private);
 			foreach (bool pushed in new[] { false, true })
 				_program.Ui(() =>
@@ -158,17 +153,17 @@ namespace AutoAnalysis.Tests
 
 			// A document not yet released has no report view.
 			ImportReleased(DocumentType.General, DocumentStatus.Edited);
-			Assert.False(_program.Ui(() => Field<MenuItem>(_program.Form, "mitReportView").Enabled));
+			Assert.False(_program.Ui(() => ProgramFixture.Field<MenuItem>(_program.Form, "mitReportView").Enabled));
 		}
 
 		private static void Set(Form form, string name, string text)
 		{
-			Field<Control>(form, name).Text = text;
+			ProgramFixture.Field<Control>(form, name).Text = text;
 		}
 
 		private static void Check(Form form, string name)
 		{
-			object control = Field<object>(form, name);
+			object control = ProgramFixture.Field<object>(form, name);
 			control.GetType().GetProperty("Checked").SetValue(control, true);
 		}
 
@@ -197,8 +192,8 @@ namespace AutoAnalysis.Tests
 				Set(options, "txbVoltageFrom", "-2000");
 				Set(options, "txbVoltageTo", "2000");
 				Check(options, "chbPrintMaxRefLines");
-				Field<ComboBox>(options, "cmbPrintAppearanceScheme").SelectedIndex = 0;
-				Field<Button>(options, "btnOk").PerformClick();
+				ProgramFixture.Field<ComboBox>(options, "cmbPrintAppearanceScheme").SelectedIndex = 0;
+				ProgramFixture.Field<Button>(options, "btnOk").PerformClick();
 			});
 			ClickMenu("mitPrintOptions");
 			PrintOptions printOptions = document.DocPrintOptions;
@@ -210,7 +205,7 @@ namespace AutoAnalysis.Tests
 
 			// Print: no printer here, so the page is saved instead.
 			string page = _program.TempFile(".png");
-			_program.Answer(options => Field<Button>(options, "btnPrint").PerformClick());
+			_program.Answer(options => ProgramFixture.Field<Button>(options, "btnPrint").PerformClick());
 			_program.Answer(dialog => dialog.DialogResult = DialogResult.Yes);
 			_program.AnswerFileDialog(page, 1);
 			ClickMenu("mitPrintOptions");
@@ -241,7 +236,7 @@ namespace AutoAnalysis.Tests
 				Check(options, "_optCelcius");
 				Set(options, "txbTemperatureFrom", "20");
 				Set(options, "txbTemperatureTo", "30");
-				Field<Button>(options, "btnOk").PerformClick();
+				ProgramFixture.Field<Button>(options, "btnOk").PerformClick();
 			});
 			ClickMenu("mitPrintOptions");
 			// Typed in Celsius, stored in Fahrenheit.
@@ -269,12 +264,12 @@ namespace AutoAnalysis.Tests
 						Check(options, mistake[0]);
 						Set(options, mistake[1], mistake[2]);
 						Set(options, mistake[3], mistake[4]);
-						Field<Button>(options, "btnOk").PerformClick();
+						ProgramFixture.Field<Button>(options, "btnOk").PerformClick();
 					});
 					Assert.Equal(dialogs + 1, _program.Dialogs.Count);
 					Assert.Contains("Invalid parameters", _program.Dialogs.Last());
 					Assert.True(_program.Ui(() => options.Visible));
-					_program.Ui(() => Field<Button>(options, "btnCancel").PerformClick());
+					_program.Ui(() => ProgramFixture.Field<Button>(options, "btnCancel").PerformClick());
 					Assert.True(call.AsyncWaitHandle.WaitOne(10000));
 				}
 			}
@@ -293,7 +288,7 @@ namespace AutoAnalysis.Tests
 			DocumentHolder document = ImportReleased(DocumentType.General);
 			_program.Answer(dialog =>
 			{
-				Field<ComboBox>(dialog, "cmbAppearanceScheme").SelectedItem = "Standard";
+				ProgramFixture.Field<ComboBox>(dialog, "cmbAppearanceScheme").SelectedItem = "Standard";
 				dialog.DialogResult = DialogResult.OK;
 			});
 			ClickMenu("mitAppearanceOptions");
@@ -304,7 +299,7 @@ namespace AutoAnalysis.Tests
 			int scheme = -2;
 			_program.Answer(dialog =>
 			{
-				scheme = Field<ComboBox>(dialog, "cmbAppearanceScheme").SelectedIndex;
+				scheme = ProgramFixture.Field<ComboBox>(dialog, "cmbAppearanceScheme").SelectedIndex;
 				dialog.DialogResult = DialogResult.Cancel;
 			});
 			ClickMenu("mitAppearanceOptions");
@@ -314,7 +309,7 @@ namespace AutoAnalysis.Tests
 			_program.Ui(() => ReportList.SelectedIndex = 1);
 			_program.Answer(dialog =>
 			{
-				Field<TextBox>(dialog, "txbRemarks").Text = "Conditioned 24 h";
+				ProgramFixture.Field<TextBox>(dialog, "txbRemarks").Text = "Conditioned 24 h";
 				dialog.DialogResult = DialogResult.OK;
 			});
 			ClickMenu("mitRemarks");
@@ -323,7 +318,7 @@ namespace AutoAnalysis.Tests
 
 			_program.Answer(dialog =>
 			{
-				Field<TextBox>(dialog, "txbRemarks").Text = "dropped";
+				ProgramFixture.Field<TextBox>(dialog, "txbRemarks").Text = "dropped";
 				dialog.DialogResult = DialogResult.Cancel;
 			});
 			ClickMenu("mitRemarks");

@@ -206,5 +206,18 @@ namespace AutoAnalysis.Tests
 				Assert.Equal(factor, voltage.YFactor);
 			});
 		}
+
+		[Fact]
+		public void PeaksArePickedByHandOnAnEditedDocumentAndAGeneralOneReleasedDirectly()
+		{
+			DocumentHolder voltageGen = _program.ImportXml(_program.MakeXmlExport(DocumentType.VoltageGen, 100, i => i % 50));
+			EditingControlForm editor = _program.Ui(() => { MainForm.OnShowAdjustPeaksDialog(); return MainForm.EditingControlDialog; });
+			Assert.True(_program.Ui(() => ProgramFixture.Field<Button>(editor, "btnAddMax").Enabled));
+			Assert.False(_program.Ui(() => ProgramFixture.Field<Button>(editor, "btnRelease").Enabled));
+
+			DocumentHolder general = _program.ImportXml(_program.MakeXmlExport(DocumentType.General, 100, i => i));
+			_program.Ui(() => ProgramFixture.Field<Button>(editor, "btnRelease").PerformClick());
+			Assert.Equal(DocumentStatus.Processed, general.Status);
+		}
 	}
 }

@@ -615,10 +615,11 @@ namespace AlveTra.AutoAnalysis.Analysis
 		{
 			DocumentHolder doc = _document;
 
-			// The Adjust page needs a document that has passed the Edited state.
+			// The Adjust page needs a document whose recording is over: peaks can be picked by hand
+			// on an Edited one, and a General one is released directly.
 			if ((doc != null)                                          &&
 				(doc.ViewType         == ViewerType.StripChartView   ) &&
-				(doc.Status           != DocumentStatus.Edited       ) &&
+				(doc.Status           != DocumentStatus.Incomplete   ) &&
 				(doc.ProcessingStatus == ProcessingStatus.None))
 			{
 				bool isGeneral = doc.Type == DocumentType.General;

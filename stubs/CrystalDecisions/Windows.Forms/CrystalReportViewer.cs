@@ -91,9 +91,6 @@ namespace CrystalDecisions.Windows.Forms
 		/// <summary>Whether clicking a group opens its details. Kept only: nothing drills down.</summary>
 		public bool EnableDrillDown { get; set; }
 
-		/// <summary>Whether a group tree is shown. Kept only: reports have no groups here.</summary>
-		public bool DisplayGroupTree { get; set; }
-
 		/// <summary>Whether a close button is shown. Kept only.</summary>
 		public bool ShowCloseButton { get; set; }
 

@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace Microsoft.Office.Interop.Excel
@@ -14,6 +15,7 @@ namespace Microsoft.Office.Interop.Excel
         readonly Application _application;
         readonly Workbook _workbook;
         readonly TabControl _tabs;
+        readonly Timer _enabler;
         bool _closingFromCode;
 
         public SheetWindow(Application application, Workbook workbook)
@@ -37,6 +39,11 @@ namespace Microsoft.Office.Interop.Excel
                 _tabs.TabPages.Add(page);
             }
             Controls.Add(_tabs);
+
+            _enabler = new Timer();
+            _enabler.Interval = 100;
+            _enabler.Tick += KeepEnabled;
+            _enabler.Start();
         }
 
         /// <summary>Set while a user's close waits for the WorkbookBeforeClose handlers.</summary>
@@ -81,20 +88,17 @@ namespace Microsoft.Office.Interop.Excel
             base.OnActivated(e);
         }
 
-        protected override void OnEnabledChanged(EventArgs e)
+        // Mono's ShowDialog turns every open form off, those of other threads too, and its modal
+        // loop then disables them once more in its window-system layer (XplatUI), which raises no
+        // event. This window stands for another program's, which a modal dialog must not block,
+        // so a timer switches it back on at both levels.
+        void KeepEnabled(object sender, EventArgs e)
         {
-            base.OnEnabledChanged(e);
-            // Mono's ShowDialog disables every open form, those of other threads too; this
-            // window stands for another program's, which a modal dialog must not block, so it
-            // turns itself on again.
-            if (!Enabled && IsHandleCreated && !IsDisposed)
-            {
-                BeginInvoke((MethodInvoker)(() =>
-                {
-                    if (!IsDisposed)
-                        Enabled = true;
-                }));
-            }
+            Enabled = true;
+            MethodInfo enableWindow = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUI")?
+                .GetMethod("EnableWindow", BindingFlags.NonPublic | BindingFlags.Static);
+            if (enableWindow != null && IsHandleCreated)
+                enableWindow.Invoke(null, new object[] { Handle, true });
         }
 
         protected override void OnFormClosing(FormClosingEventArgs e)
@@ -114,6 +118,7 @@ namespace Microsoft.Office.Interop.Excel
 
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
+            _enabler.Dispose();
             _application.WindowClosed(_workbook);
             base.OnFormClosed(e);
         }

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using ExcelDataReader;
+using ExcelDataReader.Exceptions;
 
 namespace Microsoft.Office.Interop.Excel
 {
@@ -104,7 +105,7 @@ namespace Microsoft.Office.Interop.Excel
         }
     }
 
-    /// <summary>Reads every sheet of an .xlsx, .xls (or .csv) file.</summary>
+    /// <summary>Reads every sheet of an .xlsx, .xls (or .csv, or other delimited text) file.</summary>
     internal static class WorkbookReader
     {
         public static Workbook Read(string fullName)
@@ -113,7 +114,7 @@ namespace Microsoft.Office.Interop.Excel
             bool csv = IsCsv(fullName);
             using (FileStream stream = File.Open(fullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             using (IExcelDataReader reader = csv ? ExcelReaderFactory.CreateCsvReader(stream)
-                                                 : ExcelReaderFactory.CreateReader(stream))
+                                                 : OpenWorkbookOrText(stream, out csv))
             {
                 do
                 {
@@ -139,6 +140,23 @@ namespace Microsoft.Office.Interop.Excel
                 } while (reader.NextResult());
             }
             return new Workbook(fullName, sheets);
+        }
+
+        // A file that is no workbook is read as delimited text (the separator is detected), as
+        // Excel opens a text file such as a tab-separated export named .xls.
+        static IExcelDataReader OpenWorkbookOrText(FileStream stream, out bool csv)
+        {
+            csv = false;
+            try
+            {
+                return ExcelReaderFactory.CreateReader(stream);
+            }
+            catch (HeaderException)
+            {
+                csv = true;
+                stream.Position = 0;
+                return ExcelReaderFactory.CreateCsvReader(stream);
+            }
         }
 
         static bool IsCsv(string fileName)

@@ -208,7 +208,7 @@ namespace AutoAnalysis.Tests
 		}
 
 		[Fact]
-		public void PeaksArePickedByHandOnAnEditedDocumentAndAGeneralOneReleasedDirectly()
+		public void PeaksArePickedByHandOnAnEditedDocumentAndAGeneralOneReleasedDirectlyAndUnreleased()
 		{
 			DocumentHolder voltageGen = _program.ImportXml(_program.MakeXmlExport(DocumentType.VoltageGen, 100, i => i % 50));
 			EditingControlForm editor = _program.Ui(() => { MainForm.OnShowAdjustPeaksDialog(); return MainForm.EditingControlDialog; });
@@ -218,6 +218,11 @@ namespace AutoAnalysis.Tests
 			DocumentHolder general = _program.ImportXml(_program.MakeXmlExport(DocumentType.General, 100, i => i));
 			_program.Ui(() => ProgramFixture.Field<Button>(editor, "btnRelease").PerformClick());
 			Assert.Equal(DocumentStatus.Processed, general.Status);
+
+			// Unreleased, it is Edited again: it can be trimmed and analysed.
+			_program.Ui(() => ProgramFixture.Field<Button>(editor, "btnUnrelease").PerformClick());
+			Assert.Equal(DocumentStatus.Edited, general.Status);
+			Assert.True(_program.Ui(() => ProgramFixture.Field<Button>(editor, "btnTrimLeft").Enabled));
 		}
 	}
 }

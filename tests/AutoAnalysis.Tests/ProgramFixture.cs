@@ -31,6 +31,11 @@ namespace AutoAnalysis.Tests
 
 		public MainForm Form { get; private set; }
 
+		/// <summary>
+		/// The File menu's enabled items when the main window first shows, with no document.
+		/// </summary>
+		public string[] FileMenuAtStart { get; private set; }
+
 		public ProgramFixture()
 		{
 			Directory.CreateDirectory(Path.Combine(Home, "Autoanalysis"));
@@ -52,7 +57,11 @@ namespace AutoAnalysis.Tests
 				try
 				{
 					Form = new MainForm();
-					Form.Shown += delegate { _shown.Set(); };
+					Form.Shown += delegate
+					{
+						FileMenuAtStart = Form.Menu.MenuItems[0].MenuItems.Cast<MenuItem>().Where(m => m.Enabled && m.Text != "-").Select(m => m.Text).ToArray();
+						_shown.Set();
+					};
 					Application.Run(Form);
 				}
 				catch (Exception e)

@@ -176,6 +176,8 @@ namespace AutoAnalysis.Tests
 			Assert.True(_program.Ui(() => tabs.Visible));
 			Assert.Equal(documents.Count, _program.Ui(() => tabs.TabPages.Count));
 			Assert.False(cascade.Enabled);
+			// Saving renames the document's window too, which has left the MDI client.
+			_program.Ui(() => ((DocumentHolder)documents[0]).Save(_program.TempFile(".aa")));
 		}
 
 		[Fact]

@@ -40,6 +40,8 @@ namespace AutoAnalysis.Tests
 			Assert.Equal("New session/test file...", newItem.Text);
 			Assert.Equal(Shortcut.CtrlN, newItem.Shortcut);
 			Assert.Equal("-", _program.Ui(() => _program.Form.Menu.MenuItems[0].MenuItems[2].Text));
+			// With no document the File menu offers only what needs none.
+			Assert.Equal(new[] { "New session/test file...", "Open", "Import", "Import from device...", "Wizard...", "Exit" }, _program.FileMenuAtStart);
 
 			// The start screen offers a new session first; MainForm answers it with a new document.
 			_program.Answer(dialog => dialog.DialogResult = DialogResult.OK);

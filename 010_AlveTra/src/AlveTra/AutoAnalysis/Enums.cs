@@ -32,7 +32,8 @@ namespace AlveTra.AutoAnalysis
 		General = 0,
 		VoltageGen = 1,
 		Decay = 2,
-		None
+		// No analysis type: a general test.
+		None = General
 	}
 
 	/// <summary>

@@ -1764,6 +1764,17 @@ namespace AlveTra.AutoAnalysis
 
 		private void HideMdiForm(Form form)
 		{
+			// Mono's Form (only Mono's has the field window_manager) keeps its MDI window manager
+			// subscribed to the form's events after MdiParent = null, whose handlers then throw, and
+			// shows the handle it recreates for the form: unsubscribe them, then hide the form after
+			// it left the MDI client.
+			object manager = typeof(Form).GetField("window_manager", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form);
+			if (manager != null)
+			{
+				foreach (string name in new[] { "TextChanged", "SizeChanged", "LocationChanged", "VisibleChanged" })
+					typeof(Form).GetEvent(name).RemoveEventHandler(form, Delegate.CreateDelegate(typeof(EventHandler), manager, "Form" + name + "Handler"));
+				form.MdiParent = null;
+			}
 			form.Hide();
 			form.MdiParent = null;
 		}
@@ -1790,6 +1801,7 @@ namespace AlveTra.AutoAnalysis
 		#region Event handlers
 		private void MainForm_Load(object sender, EventArgs e)
 		{
+			UpdateControlState();
 			OnStartup();
 			RunUpdateWithDelay(true);
 

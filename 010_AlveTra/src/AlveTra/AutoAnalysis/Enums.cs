@@ -42,7 +42,6 @@ namespace AlveTra.AutoAnalysis
 	public enum ProcessingStatus
 	{
 		None,
-		Standby,
 		Preview,
 		Record,
 		Play,

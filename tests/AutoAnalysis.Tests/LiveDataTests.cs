@@ -41,6 +41,7 @@ namespace AutoAnalysis.Tests
 			using (var device = new LoggerDevice())
 			{
 				DocumentHolder document = NewDocument();
+				DateTime started = DateTime.Now;
 				_program.Ui(() => MainForm.OnStartData());
 				LoggerDevice.Until(() => document.StripChartViewer.Charts[5].Count > 2);
 				Assert.Equal(ProcessingStatus.Preview, document.ProcessingStatus);
@@ -64,6 +65,11 @@ namespace AutoAnalysis.Tests
 				var values = meter.Rows.Cast<DataRow>().GroupBy(row => (short)row[1], row => (int)row[3]);
 				Assert.Equal(new[] { "1:250", "2:770", "3:455" }, values.Select(g => g.Key + ":" + string.Join(",", g.Distinct())).OrderBy(s => s));
 				Assert.Equal(meter.Rows.Count / 3, document.StripChartViewer.Charts[0].Count);
+				// Offsets run from 0 at the first recorded reading, one interval (50 ms at 20/s) apart;
+				// the document keeps the device's time at the start.
+				int[] offsets = meter.Rows.Cast<DataRow>().Where(row => (short)row[1] == 1).Select(row => (int)row[2]).ToArray();
+				Assert.Equal(Enumerable.Range(0, offsets.Length).Select(i => i * 50), offsets);
+				Assert.InRange(document.StartTimeStamp, started.AddSeconds(-2), DateTime.Now);
 				Assert.True(device.DataStopped.WaitOne(5000));
 			}
 		}

@@ -215,6 +215,7 @@ namespace AlveTra.Data
 		private Exception		_exception;
 		private ICaptureControl	_captureControl;
 		private LoggerDataRecord[]	_loggerData;
+		private long			_firstTimeStamp;
 
 		public LoggerDataAdapter() : base()
 		{
@@ -704,8 +705,8 @@ namespace AlveTra.Data
 								DataRow row = tblMeter.NewRow();
 		
 								row[columnTestId] = testId;
-								// Stores the record's raw timeStamp as the offset, while the live
-								// path stores time relative to the test start.
+								// Stores the record's raw timeStamp, the time from the test's first
+								// reading, as the offset, as the live path does from its first one.
 								row[columnTimeOffset] = record.timeStamp;
 								row[columnMeterType] = record.meterType;
 								row[columnValue]  = record.meterValue;
@@ -736,7 +737,6 @@ namespace AlveTra.Data
 		private void MoveBufferData(DataSet dataSet, List<LoggerDataRecord> loggerData)
 		{
 			int testId = 0;
-			long firstTimeStamp = 0;
 			DataTable tblTest = dataSet.Tables[tableTestHeader];
 			DataTable tblMeter = dataSet.Tables[tableMeter];
 			DataRow header;
@@ -744,16 +744,16 @@ namespace AlveTra.Data
 			header = tblTest.Rows[0];
 			testId = (int)header[columnTestId];
 
-			// The first flushed record fixes the test start. For example, with a start of 1000 a
-			// record at 1250 gets offset 250.
+			// The first flushed record fixes the start of the offsets, as a stored test's run from
+			// its first reading. For example, with a first record at 1000 a record at 1250 gets
+			// offset 250. The test header keeps the start time it has.
+			if (tblMeter.Rows.Count == 0)
+			{
+				_firstTimeStamp = loggerData[0].timeStamp;
+			}
 			if (header.IsNull(columnStartTimeStamp))
 			{
-				header[columnStartTimeStamp] =
-				firstTimeStamp = loggerData[0].timeStamp;
-			}
-			else
-			{
-				firstTimeStamp = (long)header[columnStartTimeStamp];
+				header[columnStartTimeStamp] = loggerData[0].timeStamp;
 			}
 
 			long timeStamp;
@@ -765,8 +765,7 @@ namespace AlveTra.Data
 				row = tblMeter.NewRow();
 
 				row[columnTestId] = testId;
-				// The difference is narrowed to int, so offsets beyond int range wrap silently.
-				row[columnTimeOffset] = (int)(timeStamp - firstTimeStamp);
+				row[columnTimeOffset] = (int)(timeStamp - _firstTimeStamp);
 				row[columnMeterType] = record.meterType;
 				row[columnValue]  = (int)record.meterValue;
 

@@ -1303,19 +1303,23 @@ namespace AlveTra.Port.IO
 
         /// <summary>
         /// Stands in for the DataReceived event where the runtime raises none: calls OnDataReceived
-        /// each time more bytes wait on the port it was started for, until that port closes.
+        /// each time more bytes wait on the port it was started for, and again for bytes left unread
+        /// once the read mode has changed (a STOP answer that came with the last readings), until
+        /// that port closes.
         /// </summary>
         private void ReadLoop(object port)
         {
             SerialPort serialPort = (SerialPort)port;
             int seen = 0;
+            ReadMode mode = _readMode;
             try
             {
                 while (serialPort.IsOpen)
                 {
                     int arrived = serialPort.BytesToRead;
-                    if (arrived > seen)
+                    if (arrived > seen || (arrived > 0 && _readMode != mode))
                     {
+                        mode = _readMode;
                         OnDataReceived(serialPort, null);
                         arrived = serialPort.BytesToRead;
                     }

@@ -34,11 +34,17 @@ namespace AutoAnalysis.Tests
 			using (var device = new LoggerDevice())
 			{
 				string rate = null;
+				int unlisted = 0;
+				bool setEnabled = true;
 				DateTime set = DateTime.MinValue, read = DateTime.MinValue;
 				_program.Answer(dialog =>
 				{
-					Click(dialog, "btnVoltageSetZero");
+					// The device starts at 20/s, a rate the list (50, 100, 200) does not hold.
 					var rates = ProgramFixture.Field<ComboBox>(dialog, "cmbSamplingRates");
+					Click(dialog, "btnSamplingRateRead");
+					unlisted = rates.SelectedIndex;
+					setEnabled = ProgramFixture.Field<Button>(dialog, "btnSamplingRateSet").Enabled;
+					Click(dialog, "btnVoltageSetZero");
 					rates.SelectedItem = "100";
 					Click(dialog, "btnSamplingRateSet");
 					rates.SelectedIndex = -1;
@@ -65,8 +71,10 @@ namespace AutoAnalysis.Tests
 				_program.Ui(() => MainForm.OnDeviceControl());
 
 				var sent = device.Lines.Skip(1).Select(line => line.Split(new[] { ",", " ->" }, StringSplitOptions.None)[0]);
-				Assert.Equal(new[] { "SET_VC", "SET_SR 100", "GET_SR", "SET_HC 455", "CLEAR_HC", "SET_TC 250", "SET_TC 215",
+				Assert.Equal(new[] { "GET_SR", "SET_VC", "SET_SR 100", "GET_SR", "SET_HC 455", "CLEAR_HC", "SET_TC 250", "SET_TC 215",
 					"CLEAR_TC", "SET_TIME " + set.ToString("yyyy-MM-dd HH:mm:ss"), "GET_TIME" }, sent);
+				Assert.Equal(-1, unlisted);
+				Assert.False(setEnabled);
 				Assert.Equal("100", rate);
 				Assert.True(device.Printed("GET_TIME -> " + read.ToString("yyyy-MM-dd HH:mm:ss")));
 				Assert.InRange(read, set, set.AddSeconds(5));

@@ -149,8 +149,8 @@ namespace AlveTra.AutoAnalysis.Document
 			{
 				int interval = PortAmbasador.Instance.GetSamplingRate();
 				// A rate of -1 clears the selection; a rate not in the list also yields -1 from
-				// FindString, which disables Set through SelectedIndexChanged.
-				cmbSamplingRates.SelectedIndex = (interval == -1) ? -1 : cmbSamplingRates.FindString(interval.ToString());
+				// FindStringExact, which disables Set through SelectedIndexChanged.
+				cmbSamplingRates.SelectedIndex = (interval == -1) ? -1 : cmbSamplingRates.FindStringExact(interval.ToString());
 			}
 			catch (Exception ex)
 			{

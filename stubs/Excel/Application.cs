@@ -41,7 +41,7 @@ namespace Microsoft.Office.Interop.Excel
         bool _visible;
         // Where WorkbookBeforeClose is raised: the caller's UI thread, as COM events reach an
         // STA client. Null when the caller has none; the event is then raised on the window thread.
-        SynchronizationContext _callerContext;
+        Control _caller;
         WorkbookBeforeCloseEventHandler _workbookBeforeClose;
         // Created on the window thread; null while no window thread runs.
         Control _marshal;
@@ -49,7 +49,7 @@ namespace Microsoft.Office.Interop.Excel
 
         public Application()
         {
-            _callerContext = SynchronizationContext.Current;
+            _caller = CreateCallerMarshal();
             Workbooks = new Workbooks(this);
         }
 
@@ -117,8 +117,8 @@ namespace Microsoft.Office.Interop.Excel
             {
                 lock (_sync)
                 {
-                    if (_callerContext == null)
-                        _callerContext = SynchronizationContext.Current;
+                    if (_caller == null)
+                        _caller = CreateCallerMarshal();
                     _workbookBeforeClose += value;
                 }
             }
@@ -193,15 +193,15 @@ namespace Microsoft.Office.Interop.Excel
         // cancelled; it is carried out by CloseFromCode unless a handler sets Cancel.
         internal void RequestClose(SheetWindow window, Workbook workbook)
         {
-            SynchronizationContext context = _callerContext;
-            if (context == null)
+            Control caller = _caller;
+            if (caller == null)
             {
                 Finish(window, RaiseWorkbookBeforeClose(workbook));
                 return;
             }
             // Posted, not sent: the window thread never waits for the caller's thread, so the
             // caller may block on the window thread (Selection, Quit) at any time.
-            context.Post(_ =>
+            caller.BeginInvoke((MethodInvoker)(() =>
             {
                 bool cancel = RaiseWorkbookBeforeClose(workbook);
                 try
@@ -213,7 +213,19 @@ namespace Microsoft.Office.Interop.Excel
                 {
                     // The window went away meanwhile (e.g. the handler called Quit).
                 }
-            }, null);
+            }));
+        }
+
+        // A control on the calling thread where that thread runs a UI message loop, else null.
+        // Mono's WindowsFormsSynchronizationContext posts to the first UI thread of the process
+        // (here the splash screen's, which has ended), so its Post cannot reach the caller.
+        static Control CreateCallerMarshal()
+        {
+            if (!(SynchronizationContext.Current is WindowsFormsSynchronizationContext))
+                return null;
+            Control control = new Control();
+            control.CreateControl();
+            return control;
         }
 
         // Window thread.

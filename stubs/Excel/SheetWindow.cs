@@ -16,6 +16,7 @@ namespace Microsoft.Office.Interop.Excel
         readonly Workbook _workbook;
         readonly TabControl _tabs;
         readonly Timer _enabler;
+        readonly List<Form> _ownedForms = new List<Form>();
         bool _closingFromCode;
 
         public SheetWindow(Application application, Workbook workbook)
@@ -79,6 +80,12 @@ namespace Microsoft.Office.Interop.Excel
         {
             _closingFromCode = true;
             Close();
+            NoteOwnedForms();
+            foreach (Form form in _ownedForms)
+            {
+                if (form.Owner == this)
+                    form.Owner = null;
+            }
             Dispose();
         }
 
@@ -99,6 +106,23 @@ namespace Microsoft.Office.Interop.Excel
                 .GetMethod("EnableWindow", BindingFlags.NonPublic | BindingFlags.Static);
             if (enableWindow != null && IsHandleCreated)
                 enableWindow.Invoke(null, new object[] { Handle, true });
+            NoteOwnedForms();
+        }
+
+        // Mono's ShowDialog, given no owner, makes the form of the active window the dialog's
+        // owner, this window too, and keeps that owner for the dialog's later shows while no
+        // window is active. Another program's window can own no form of the program, so the
+        // forms that took this one are noted and let go when it closes (CloseFromCode).
+        void NoteOwnedForms()
+        {
+            lock (System.Windows.Forms.Application.OpenForms)
+            {
+                foreach (Form form in System.Windows.Forms.Application.OpenForms)
+                {
+                    if (form.Owner == this && !_ownedForms.Contains(form))
+                        _ownedForms.Add(form);
+                }
+            }
         }
 
         protected override void OnFormClosing(FormClosingEventArgs e)

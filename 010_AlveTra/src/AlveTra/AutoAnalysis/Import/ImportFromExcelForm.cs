@@ -57,11 +57,13 @@ namespace AlveTra.AutoAnalysis.Import
 
         /// <summary>
         /// The dialog closes itself when the user closes the workbook, since no range could be
-        /// selected after that.
+        /// selected after that. A hidden dialog is left alone: closing it would dispose the
+        /// dialog that the main window shows again at the next import.
         /// </summary>
         private void excelApp_WorkbookBeforeClose(Excel.Workbook workbook, ref bool cancel)
         {
-            Close();
+            if (Visible)
+                Close();
         }
         private void btnGetTimeRange_Click(object sender, EventArgs e)
         {

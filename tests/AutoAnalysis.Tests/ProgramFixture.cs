@@ -36,6 +36,11 @@ namespace AutoAnalysis.Tests
 		/// </summary>
 		public string[] FileMenuAtStart { get; private set; }
 
+		/// <summary>
+		/// The Edit menu's enabled items when the main window first shows, with no document.
+		/// </summary>
+		public string[] EditMenuAtStart { get; private set; }
+
 		public ProgramFixture()
 		{
 			Directory.CreateDirectory(Path.Combine(Home, "Autoanalysis"));
@@ -60,6 +65,7 @@ namespace AutoAnalysis.Tests
 					Form.Shown += delegate
 					{
 						FileMenuAtStart = Form.Menu.MenuItems[0].MenuItems.Cast<MenuItem>().Where(m => m.Enabled && m.Text != "-").Select(m => m.Text).ToArray();
+						EditMenuAtStart = Form.Menu.MenuItems[1].MenuItems.Cast<MenuItem>().Where(m => m.Enabled && m.Text != "-").Select(m => m.Text).ToArray();
 						_shown.Set();
 					};
 					Application.Run(Form);

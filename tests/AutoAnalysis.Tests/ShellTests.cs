@@ -156,6 +156,13 @@ namespace AutoAnalysis.Tests
 			MenuItem cascade = Field<MenuItem>("mitCascade");
 			TabControl tabs = Field<TabControl>("tabControl");
 			Assert.False(cascade.Enabled);
+			// The focus in the last page's chart, as after a click in it: Mono moved it to the tab
+			// control while the pages were removed, which then read a page it no longer had.
+			_program.Ui(() =>
+			{
+				tabs.SelectedIndex = tabs.TabCount - 1;
+				((Control)typeof(DocumentHolder).GetField("_stripChartViewer", Private).GetValue(tabs.SelectedTab.Controls[0])).Select();
+			});
 
 			Click("mitMdiEnvironment_Click");
 			Form[] windows = _program.Ui(() => _program.Form.MdiChildren);

@@ -42,6 +42,9 @@ namespace AutoAnalysis.Tests
 			Assert.Equal("-", _program.Ui(() => _program.Form.Menu.MenuItems[0].MenuItems[2].Text));
 			// With no document the File menu offers only what needs none.
 			Assert.Equal(new[] { "New session/test file...", "Open", "Import", "Import from device...", "Wizard...", "Exit" }, _program.FileMenuAtStart);
+			// The fits that need a document's chart are off, as after its last document closed.
+			Assert.DoesNotContain("Time scale auto fit", _program.EditMenuAtStart);
+			Assert.DoesNotContain("Automatic balancing", _program.EditMenuAtStart);
 
 			// The start screen offers a new session first; MainForm answers it with a new document.
 			_program.Answer(dialog => dialog.DialogResult = DialogResult.OK);
@@ -59,6 +62,7 @@ namespace AutoAnalysis.Tests
 			_program.Ui(() => MainForm.OnNewSessionDocument());
 			Assert.Equal(count + 1, documents.Count);
 			Assert.Equal(DocumentStatus.Incomplete, MainForm.CurrentDocument.Status);
+			Assert.True(_program.Ui(() => _program.Form.Menu.MenuItems[1].MenuItems.Cast<MenuItem>().Single(m => m.Text == "Automatic balancing").Enabled));
 		}
 
 		[Fact]

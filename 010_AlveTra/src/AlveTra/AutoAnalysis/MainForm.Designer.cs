@@ -1766,14 +1766,15 @@ namespace AlveTra.AutoAnalysis
 		{
 			// Mono's Form (only Mono's has the field window_manager) keeps its MDI window manager
 			// subscribed to the form's events after MdiParent = null, whose handlers then throw, and
-			// shows the handle it recreates for the form: unsubscribe them, then hide the form after
-			// it left the MDI client.
+			// recreates the form's handle there, always shown: unsubscribe them, and destroy the
+			// form's handle first, so that none is recreated (a new one is made when the form is
+			// shown again).
 			object manager = typeof(Form).GetField("window_manager", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form);
 			if (manager != null)
 			{
 				foreach (string name in new[] { "TextChanged", "SizeChanged", "LocationChanged", "VisibleChanged" })
 					typeof(Form).GetEvent(name).RemoveEventHandler(form, Delegate.CreateDelegate(typeof(EventHandler), manager, "Form" + name + "Handler"));
-				form.MdiParent = null;
+				typeof(Control).GetMethod("DestroyHandle", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
 			}
 			form.Hide();
 			form.MdiParent = null;
@@ -1801,7 +1802,7 @@ namespace AlveTra.AutoAnalysis
 		#region Event handlers
 		private void MainForm_Load(object sender, EventArgs e)
 		{
-			UpdateControlState();
+			OnSetDocument();
 			OnStartup();
 			RunUpdateWithDelay(true);
 
@@ -2497,6 +2498,9 @@ namespace AlveTra.AutoAnalysis
 						// Opening the mdi interface; switch to mdi windows
 						foreach (TabPage tabPage in tabControl.TabPages)
 							_documentList.Add(tabPage.Controls[0]);
+						// Mono moves the focus from a removed page to the tab control, which then
+						// reads its old selected page; the focus leaves the pages first.
+						tabControl.Focus();
 						tabControl.TabPages.Clear();
 						tabControl.Visible = false;
 						base.IsMdiContainer = true;

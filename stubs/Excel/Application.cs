@@ -1,13 +1,12 @@
 // Stand-in for Microsoft.Office.Interop.Excel (the Excel host program, which these machines
 // lack). Written from the program's own calls in ImportFromExcelForm, not from the real interop
 // assembly: it declares only the members those calls use. Workbooks are read with
-// ExcelDataReader and shown, read-only, in a WinForms window of their own, on a UI thread of
-// their own, where the user selects the cells that Selection then returns.
+// ExcelDataReader and shown, read-only, in a WinForms window of their own, on the caller's UI
+// thread, where the user selects the cells that Selection then returns.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
-using System.Threading;
 using System.Windows.Forms;
 
 namespace Microsoft.Office.Interop.Excel
@@ -29,27 +28,19 @@ namespace Microsoft.Office.Interop.Excel
     }
 
     /// <summary>
-    /// The Excel application. Its workbook windows run on one STA thread of their own with its
-    /// own message loop, so they stay usable while the caller shows a modal dialog. Members may
-    /// be called from any thread; window work is marshalled to the window thread.
+    /// The Excel application. Its workbook windows are made on the thread that makes it (the
+    /// caller's UI thread) and run in that thread's message loop, the caller's modal dialogs'
+    /// loops too, which a window keeps usable (SheetWindow.KeepEnabled). Mono's Windows Forms
+    /// keeps its state once per process, so no second UI thread can stand for Excel's process.
     /// </summary>
     public class Application
     {
-        readonly object _sync = new object();
         readonly List<Workbook> _workbooks = new List<Workbook>();
         Workbook _active;
         bool _visible;
-        // Where WorkbookBeforeClose is raised: the caller's UI thread, as COM events reach an
-        // STA client. Null when the caller has none; the event is then raised on the window thread.
-        Control _caller;
-        WorkbookBeforeCloseEventHandler _workbookBeforeClose;
-        // Created on the window thread; null while no window thread runs.
-        Control _marshal;
-        ApplicationContext _loop;
 
         public Application()
         {
-            _caller = CreateCallerMarshal();
             Workbooks = new Workbooks(this);
         }
 
@@ -62,10 +53,15 @@ namespace Microsoft.Office.Interop.Excel
             set
             {
                 _visible = value;
-                if (value)
-                    OnWindowThread(ShowWindows);
-                else if (_marshal != null)
-                    OnWindowThread(HideWindows);
+                foreach (Workbook workbook in _workbooks.ToArray())
+                {
+                    if (value && workbook.Window == null)
+                        workbook.Window = new SheetWindow(this, workbook);
+                    if (workbook.Window != null)
+                        workbook.Window.Visible = value;
+                }
+                if (value && _active != null)
+                    _active.Window.Activate();
             }
         }
 
@@ -77,98 +73,40 @@ namespace Microsoft.Office.Interop.Excel
         {
             get
             {
-                Workbook workbook;
-                Control marshal;
-                lock (_sync)
-                {
-                    workbook = _active;
-                    marshal = _marshal;
-                }
-                if (workbook == null || marshal == null)
+                SheetWindow window = _active == null ? null : _active.Window;
+                if (window == null || window.IsDisposed || !window.Visible)
                     return null;
-                Range range = null;
-                try
-                {
-                    Invoke(marshal, () =>
-                    {
-                        SheetWindow window = workbook.Window;
-                        if (window != null && !window.IsDisposed && window.Visible)
-                            range = window.ReadSelection();
-                    });
-                }
-                catch (ObjectDisposedException)
-                {
-                    // Quit ended the window thread meanwhile.
-                }
-                catch (InvalidOperationException)
-                {
-                }
-                return range;
+                return window.ReadSelection();
             }
         }
 
         /// <summary>
-        /// Raised on the caller's UI thread when the user closes a workbook window. Closing
-        /// through <see cref="Quit"/> does not raise it.
+        /// Raised when the user closes a workbook window, once that close has come back to the
+        /// message loop. Closing through <see cref="Quit"/> does not raise it.
         /// </summary>
-        public event WorkbookBeforeCloseEventHandler WorkbookBeforeClose
-        {
-            add
-            {
-                lock (_sync)
-                {
-                    if (_caller == null)
-                        _caller = CreateCallerMarshal();
-                    _workbookBeforeClose += value;
-                }
-            }
-            remove
-            {
-                lock (_sync)
-                    _workbookBeforeClose -= value;
-            }
-        }
+        public event WorkbookBeforeCloseEventHandler WorkbookBeforeClose;
 
-        /// <summary>Closes every workbook window without asking and ends the window thread.
-        /// A later call on this object starts afresh with no workbooks.</summary>
+        /// <summary>Closes every workbook window without asking. A later call on this object
+        /// starts afresh with no workbooks.</summary>
         public void Quit()
         {
-            Control marshal;
-            ApplicationContext loop;
-            Workbook[] workbooks;
-            lock (_sync)
+            Workbook[] workbooks = _workbooks.ToArray();
+            _workbooks.Clear();
+            _active = null;
+            _visible = false;
+            foreach (Workbook workbook in workbooks)
             {
-                marshal = _marshal;
-                loop = _loop;
-                workbooks = _workbooks.ToArray();
-                _marshal = null;
-                _loop = null;
-                _workbooks.Clear();
-                _active = null;
-                _visible = false;
+                SheetWindow window = workbook.Window;
+                workbook.Window = null;
+                if (window != null)
+                    window.CloseFromCode();
             }
-            if (marshal == null)
-                return;
-            Invoke(marshal, () =>
-            {
-                foreach (Workbook workbook in workbooks)
-                {
-                    SheetWindow window = workbook.Window;
-                    workbook.Window = null;
-                    if (window != null)
-                        window.CloseFromCode();
-                }
-                loop.MainForm = (Form)marshal;
-                loop.ExitThread();
-            });
         }
 
         internal Workbook Open(string fileName)
         {
             string fullName = Path.GetFullPath(fileName);
-            Workbook workbook;
-            lock (_sync)
-                workbook = _workbooks.Find(w => String.Equals(w.FullName, fullName, StringComparison.Ordinal));
+            Workbook workbook = _workbooks.Find(w => String.Equals(w.FullName, fullName, StringComparison.Ordinal));
             if (workbook == null)
             {
                 try
@@ -179,181 +117,45 @@ namespace Microsoft.Office.Interop.Excel
                 {
                     throw new COMException(String.Format("Cannot open '{0}': {1}", fullName, ex.Message), ex);
                 }
-                lock (_sync)
-                    _workbooks.Add(workbook);
+                _workbooks.Add(workbook);
             }
-            lock (_sync)
-                _active = workbook;
+            _active = workbook;
             if (_visible)
-                OnWindowThread(ShowWindows);
+                Visible = true;
             return workbook;
         }
 
-        // Window thread: called by a window when the user asks to close it. The close itself was
-        // cancelled; it is carried out by CloseFromCode unless a handler sets Cancel.
+        // Called by a window when the user asks to close it. The close itself was cancelled; it
+        // is carried out by CloseFromCode unless a handler sets Cancel. Posted, since a handler
+        // may close the window (Quit), which it cannot do from within the window's closing.
         internal void RequestClose(SheetWindow window, Workbook workbook)
         {
-            Control caller = _caller;
-            if (caller == null)
+            window.BeginInvoke((MethodInvoker)(() =>
             {
-                Finish(window, RaiseWorkbookBeforeClose(workbook));
-                return;
-            }
-            // Posted, not sent: the window thread never waits for the caller's thread, so the
-            // caller may block on the window thread (Selection, Quit) at any time.
-            caller.BeginInvoke((MethodInvoker)(() =>
-            {
-                bool cancel = RaiseWorkbookBeforeClose(workbook);
-                try
-                {
-                    if (!window.IsDisposed)
-                        window.BeginInvoke((MethodInvoker)(() => Finish(window, cancel)));
-                }
-                catch (InvalidOperationException)
-                {
-                    // The window went away meanwhile (e.g. the handler called Quit).
-                }
+                bool cancel = false;
+                if (WorkbookBeforeClose != null)
+                    WorkbookBeforeClose(workbook, ref cancel);
+                if (window.IsDisposed)
+                    return;
+                if (cancel)
+                    window.CloseRequested = false;
+                else
+                    window.CloseFromCode();
             }));
         }
 
-        // A control on the calling thread where that thread runs a UI message loop, else null.
-        // Mono's WindowsFormsSynchronizationContext posts to the first UI thread of the process
-        // (here the splash screen's, which has ended), so its Post cannot reach the caller.
-        static Control CreateCallerMarshal()
-        {
-            if (!(SynchronizationContext.Current is WindowsFormsSynchronizationContext))
-                return null;
-            Control control = new Control();
-            control.CreateControl();
-            return control;
-        }
-
-        // Window thread.
         internal void WindowClosed(Workbook workbook)
         {
-            lock (_sync)
-            {
-                _workbooks.Remove(workbook);
-                if (_active == workbook)
-                    _active = _workbooks.Count > 0 ? _workbooks[_workbooks.Count - 1] : null;
-            }
+            _workbooks.Remove(workbook);
+            if (_active == workbook)
+                _active = _workbooks.Count > 0 ? _workbooks[_workbooks.Count - 1] : null;
             workbook.Window = null;
         }
 
-        // Window thread.
         internal void WindowActivated(Workbook workbook)
         {
-            lock (_sync)
-            {
-                if (_workbooks.Contains(workbook))
-                    _active = workbook;
-            }
-        }
-
-        bool RaiseWorkbookBeforeClose(Workbook workbook)
-        {
-            WorkbookBeforeCloseEventHandler handler;
-            lock (_sync)
-                handler = _workbookBeforeClose;
-            bool cancel = false;
-            if (handler != null)
-                handler(workbook, ref cancel);
-            return cancel;
-        }
-
-        static void Finish(SheetWindow window, bool cancel)
-        {
-            if (window.IsDisposed)
-                return;
-            if (cancel)
-                window.CloseRequested = false;
-            else
-                window.CloseFromCode();
-        }
-
-        // Window thread.
-        void ShowWindows()
-        {
-            Workbook[] workbooks;
-            Workbook active;
-            lock (_sync)
-            {
-                workbooks = _workbooks.ToArray();
-                active = _active;
-            }
-            foreach (Workbook workbook in workbooks)
-            {
-                if (workbook.Window == null)
-                    workbook.Window = new SheetWindow(this, workbook);
-                workbook.Window.Show();
-            }
-            if (active != null && active.Window != null)
-                active.Window.Activate();
-        }
-
-        // Window thread.
-        void HideWindows()
-        {
-            Workbook[] workbooks;
-            lock (_sync)
-                workbooks = _workbooks.ToArray();
-            foreach (Workbook workbook in workbooks)
-            {
-                if (workbook.Window != null)
-                    workbook.Window.Hide();
-            }
-        }
-
-        void OnWindowThread(Action action)
-        {
-            Invoke(StartWindowThread(), action);
-        }
-
-        static void Invoke(Control marshal, Action action)
-        {
-            if (marshal.InvokeRequired)
-                marshal.Invoke(action);
-            else
-                action();
-        }
-
-        Control StartWindowThread()
-        {
-            lock (_sync)
-            {
-                if (_marshal != null)
-                    return _marshal;
-                using (ManualResetEvent ready = new ManualResetEvent(false))
-                {
-                    Thread thread = new Thread(() =>
-                    {
-                        // A form, never shown: ending the loop posts its quit to the loop's main form,
-                        // and with none Mono posts it to the caller's thread too.
-                        Form marshal = new Form();
-                        marshal.CreateControl();
-                        IntPtr handle = marshal.Handle;
-                        ApplicationContext loop = new ApplicationContext();
-                        _marshal = marshal;
-                        _loop = loop;
-                        ready.Set();
-                        try
-                        {
-                            System.Windows.Forms.Application.Run(loop);
-                        }
-                        finally
-                        {
-                            marshal.Dispose();
-                        }
-                    });
-                    thread.Name = "Excel stand-in windows";
-                    // Background, so an Excel left open does not keep the caller's process alive.
-                    thread.IsBackground = true;
-                    thread.SetApartmentState(ApartmentState.STA);
-                    thread.Start();
-                    ready.WaitOne();
-                }
-                return _marshal;
-            }
+            if (_workbooks.Contains(workbook))
+                _active = workbook;
         }
     }
 
@@ -396,7 +198,6 @@ namespace Microsoft.Office.Interop.Excel
         internal string FullName { get; }
         internal string Name => Path.GetFileName(FullName);
         internal IList<Sheet> Sheets { get; }
-        // Used on the window thread only.
         internal SheetWindow Window { get; set; }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for Microsoft.Office.Interop.Excel (the Excel host program, which these machines
 // lack), written from the program's own calls in ImportFromExcelForm: this part is the
 // workbook window that Excel would show, one tab a sheet, where the user selects the cells
-// that Application.Selection returns. It lives on the Application's window thread.
+// that Application.Selection returns. It lives on the thread that made the Application.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -95,10 +95,10 @@ namespace Microsoft.Office.Interop.Excel
             base.OnActivated(e);
         }
 
-        // Mono's ShowDialog turns every open form off, those of other threads too, and its modal
-        // loop then disables them once more in its window-system layer (XplatUI), which raises no
-        // event. This window stands for another program's, which a modal dialog must not block,
-        // so a timer switches it back on at both levels.
+        // Mono's ShowDialog turns every other open form off, and its modal loop then disables
+        // them once more in its window-system layer (XplatUI), which raises no event. This window
+        // stands for another program's, which a modal dialog must not block, so a timer switches
+        // it back on at both levels.
         void KeepEnabled(object sender, EventArgs e)
         {
             Enabled = true;
@@ -130,8 +130,8 @@ namespace Microsoft.Office.Interop.Excel
             base.OnFormClosing(e);
             if (_closingFromCode || e.Cancel)
                 return;
-            // The user's close is held back until the WorkbookBeforeClose handlers, which run on
-            // the caller's thread, have had their say.
+            // The user's close is held back until the WorkbookBeforeClose handlers have had their
+            // say.
             e.Cancel = true;
             if (!CloseRequested)
             {

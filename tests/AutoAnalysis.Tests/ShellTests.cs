@@ -151,10 +151,21 @@ namespace AutoAnalysis.Tests
 		public void WindowLayoutSwitchesBetweenTabsAndMdiAndArrangesTheWindows()
 		{
 			var documents = (ArrayList)typeof(MainForm).GetField("_documentList", Private).GetValue(null);
-			while (documents.Count < 2)
-				_program.Ui(() => MainForm.OnNewSessionDocument());
 			MenuItem cascade = Field<MenuItem>("mitCascade");
 			TabControl tabs = Field<TabControl>("tabControl");
+			// Closing a selected page but the last: Mono's tab control kept its index, showed no page
+			// and raised nothing, and the closed document stayed the current one.
+			_program.Answer(dialog => dialog.DialogResult = DialogResult.No);
+			_program.Ui(() =>
+			{
+				MainForm.OnNewSessionDocument();
+				MainForm.OnNewSessionDocument();
+				tabs.SelectedIndex = tabs.TabCount - 2;
+				MainForm.OnCloseSessionDocument();
+			});
+			Assert.Same(_program.Ui(() => tabs.SelectedTab.Visible ? tabs.SelectedTab.Controls[0] : null), MainForm.CurrentDocument);
+			while (documents.Count < 2)
+				_program.Ui(() => MainForm.OnNewSessionDocument());
 			Assert.False(cascade.Enabled);
 			// The focus in the last page's chart, as after a click in it: Mono moved it to the tab
 			// control while the pages were removed, which then read a page it no longer had.
@@ -185,6 +196,19 @@ namespace AutoAnalysis.Tests
 			Assert.False(cascade.Enabled);
 			// Saving renames the document's window too, which has left the MDI client.
 			_program.Ui(() => ((DocumentHolder)documents[0]).Save(_program.TempFile(".aa")));
+
+			// The current document follows the window that is active after a close, and after the
+			// last there is none: Mono raised no MdiChildActivate then.
+			Click("mitMdiEnvironment_Click");
+			foreach (Form window in _program.Ui(() => _program.Form.MdiChildren))
+			{
+				if (((DocumentHolder)window.Controls[0]).Modified)
+					_program.Answer(dialog => dialog.DialogResult = DialogResult.No);
+				_program.Ui(() => window.Close());
+				Assert.Same(_program.Ui(() => _program.Form.ActiveMdiChild?.Controls[0]), MainForm.CurrentDocument);
+			}
+			Assert.Null(MainForm.CurrentDocument);
+			Click("mitTabbedDocuments_Click");
 		}
 
 		[Fact]

@@ -2196,7 +2196,7 @@ namespace AlveTra.AutoAnalysis
 			OnSetDocument();
 		}
 
-		private void MainForm_MdiChildActivate(object sender, EventArgs e)
+		internal void MainForm_MdiChildActivate(object sender, EventArgs e)
 		{
 			_document = (ActiveMdiChild != null) ?
 				(DocumentHolder)ActiveMdiChild.Controls[0] : null;
@@ -2779,6 +2779,14 @@ namespace AlveTra.AutoAnalysis
 				else if (document.CanClose())
 				{
 					_this.tabControl.TabPages.Remove((TabPage)document.Parent);
+					// Mono's TabControl keeps the index of a removed selected page (but the last), shows
+					// no page and raises no SelectedIndexChanged; the first page is selected, as .NET's
+					// TabControl does.
+					if (_document == document)
+					{
+						_this.tabControl.SelectedIndex = -1;
+						_this.tabControl.SelectedIndex = 0;
+					}
 					document.Dispose();
 				}
 			}

@@ -7,6 +7,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -265,6 +266,14 @@ namespace AlveTra.AutoAnalysis.Document
 		{
 			Name = "ViewerHolder";
 			_form.Closing += new CancelEventHandler(form_Closing);
+			// Mono's MDI client (only Mono's Form has the field window_manager) raises no MdiChildActivate
+			// when it activates a form on a click or after another closes, only that form's Activated,
+			// and after the last closes only its Deactivate: both tell the main form.
+			if (typeof(Form).GetField("window_manager", BindingFlags.NonPublic | BindingFlags.Instance) != null)
+			{
+				_form.Activated += new EventHandler(MainForm.Form.MainForm_MdiChildActivate);
+				_form.Deactivate += new EventHandler(MainForm.Form.MainForm_MdiChildActivate);
+			}
 			_tabPage.BorderStyle = BorderStyle.Fixed3D;
 
 			// Must run after _dataSet is assigned, because the report viewer binds to it.

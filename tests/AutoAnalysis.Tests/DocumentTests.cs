@@ -163,11 +163,16 @@ namespace AutoAnalysis.Tests
 			string book = _program.TempFile(".csv");
 			File.WriteAllLines(book, new[] { "Time [ms],Voltage [V]" }.Concat(Enumerable.Range(0, 10).Select(i => (i * 100) + "," + (i * 7 - 20))));
 			int count = _program.Documents.Count;
-			_program.AnswerFileDialog(book, 1);
-			_program.Hold();
-			_program.Form.BeginInvoke(new Action(MainForm.OnImportSessionDocument));
-			for (int wait = 0; wait < 100 && _program.Held == null; wait++)
-				System.Threading.Thread.Sleep(100);
+			IAsyncResult OpenImport()
+			{
+				_program.AnswerFileDialog(book, 1);
+				_program.Hold();
+				IAsyncResult opening = _program.Form.BeginInvoke(new Action(MainForm.OnImportSessionDocument));
+				for (int wait = 0; wait < 100 && _program.Held == null; wait++)
+					System.Threading.Thread.Sleep(100);
+				return opening;
+			}
+			OpenImport();
 			Form import = _program.Held;
 
 			SelectCells(0, 0, 11);
@@ -194,6 +199,18 @@ namespace AutoAnalysis.Tests
 			DocumentHolder document = MainForm.CurrentDocument;
 			Assert.Equal(DocumentStatus.Edited, document.Status);
 			Assert.Equal(Enumerable.Range(0, 10).Select(i => "1," + (i * 100) + "," + (i * 7 - 20)).OrderBy(r => r), Rows(document));
+
+			// The kept dialog shown again after that OK and closed from code, both ranges chosen: Cancel, no document.
+			count = _program.Documents.Count;
+			IAsyncResult importing = OpenImport();
+			Assert.Same(import, _program.Held);
+			SelectCells(0, 1, 10);
+			_program.Ui(() => Click(import, "btnGetTimeRange"));
+			SelectCells(1, 1, 10);
+			_program.Ui(() => Click(import, "btnGetVoltageRange"));
+			_program.Ui(() => import.Close());
+			Assert.True(importing.AsyncWaitHandle.WaitOne(10000));
+			Assert.Equal(count, _program.Documents.Count);
 		}
 	}
 }

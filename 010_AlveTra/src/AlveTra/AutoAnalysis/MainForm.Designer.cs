@@ -2333,12 +2333,15 @@ namespace AlveTra.AutoAnalysis
 			set { _this.mitTimeScaleAutoFit.Enabled = value; }
 		}
 
+		// The kept dialogs start each showing with no result, as .NET's ShowDialog does; Mono's keeps the last one,
+		// which its close box and Close() then return.
 		public static AnalysisLabelCollectionEditorForm AnalysisLabelEditorDialog
 		{
 			get
 			{
 				if (_analysisLabelEditorDialog == null)
 					_analysisLabelEditorDialog = new AnalysisLabelCollectionEditorForm();
+				_analysisLabelEditorDialog.DialogResult = DialogResult.None;
 				return _analysisLabelEditorDialog;
 			}
 		}
@@ -2389,6 +2392,7 @@ namespace AlveTra.AutoAnalysis
 			{
 				if (_importFromDeviceDialog == null)
 					_importFromDeviceDialog = new ImportFromDeviceForm();
+				_importFromDeviceDialog.DialogResult = DialogResult.None;
 				return _importFromDeviceDialog;
 			}
 		}
@@ -2399,6 +2403,7 @@ namespace AlveTra.AutoAnalysis
 			{
 				if (_importFromExcelDialog == null)
 					_importFromExcelDialog = new ImportFromExcelForm();
+				_importFromExcelDialog.DialogResult = DialogResult.None;
 				return _importFromExcelDialog;
 			}
 		}
@@ -2409,6 +2414,7 @@ namespace AlveTra.AutoAnalysis
 			{
 				if (_labelEditorDialog == null)
 					_labelEditorDialog = new LabelCollectionEditorForm();
+				_labelEditorDialog.DialogResult = DialogResult.None;
 				return _labelEditorDialog;
 			}
 		}
@@ -2419,6 +2425,7 @@ namespace AlveTra.AutoAnalysis
 			{
 				if (_printOptionsDialog == null)
 					_printOptionsDialog = new PrintOptionsForm();
+				_printOptionsDialog.DialogResult = DialogResult.None;
 				return _printOptionsDialog;
 			}
 		}
@@ -2429,6 +2436,7 @@ namespace AlveTra.AutoAnalysis
 			{
 				if (_propertyEditorDialog == null)
 					_propertyEditorDialog = new PropertyEditorForm();
+				_propertyEditorDialog.DialogResult = DialogResult.None;
 				return _propertyEditorDialog;
 			}
 		}
@@ -2439,6 +2447,7 @@ namespace AlveTra.AutoAnalysis
 			{
 				if (_remarksDialog == null)
 					_remarksDialog = new RemarksForm();
+				_remarksDialog.DialogResult = DialogResult.None;
 				return _remarksDialog;
 			}
 		}
@@ -2449,6 +2458,7 @@ namespace AlveTra.AutoAnalysis
 			{
 				if (_scaleFactorDialog == null)
 					_scaleFactorDialog = new ScaleFactorForm();
+				_scaleFactorDialog.DialogResult = DialogResult.None;
 				return _scaleFactorDialog;
 			}
 		}
@@ -2460,6 +2470,7 @@ namespace AlveTra.AutoAnalysis
 				if (_sessionWizardDialog == null)
 					_sessionWizardDialog = new SessionWizardForm();
 				_sessionWizardDialog.LoadLanguageResources();
+				_sessionWizardDialog.DialogResult = DialogResult.None;
 				return _sessionWizardDialog;
 			}
 		}

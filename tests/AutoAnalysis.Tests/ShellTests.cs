@@ -198,10 +198,23 @@ namespace AutoAnalysis.Tests
 			_program.Ui(() => ((DocumentHolder)documents[0]).Save(_program.TempFile(".aa")));
 
 			// The current document follows the window that is active after a close, and after the
-			// last there is none: Mono raised no MdiChildActivate then.
+			// last there is none: Mono raised no MdiChildActivate then. The left panel used in the
+			// last window and then in the one closed: Mono raised no Deactivate of the first, and
+			// nothing at the close.
 			Click("mitMdiEnvironment_Click");
-			foreach (Form window in _program.Ui(() => _program.Form.MdiChildren))
+			Form[] open = _program.Ui(() => _program.Form.MdiChildren);
+			Control panel = _program.Ui(() => ProgramFixture.Descendants(Field<Control>("controllerHolder")).First(c => c.CanSelect));
+			foreach (Form window in open)
 			{
+				_program.Ui(() =>
+				{
+					foreach (Form active in new[] { open.Last(), window })
+					{
+						active.Activate();
+						panel.Select();
+					}
+				});
+				Assert.Same(window.Controls[0], MainForm.CurrentDocument);
 				if (((DocumentHolder)window.Controls[0]).Modified)
 					_program.Answer(dialog => dialog.DialogResult = DialogResult.No);
 				_program.Ui(() => window.Close());

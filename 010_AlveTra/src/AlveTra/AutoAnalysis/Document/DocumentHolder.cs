@@ -268,11 +268,15 @@ namespace AlveTra.AutoAnalysis.Document
 			_form.Closing += new CancelEventHandler(form_Closing);
 			// Mono's MDI client (only Mono's Form has the field window_manager) raises no MdiChildActivate
 			// when it activates a form on a click or after another closes, only that form's Activated,
-			// and after the last closes only its Deactivate: both tell the main form.
+			// and after the last closes only its Deactivate; when the form left active was never
+			// deactivated (the focus was in the main form's panel), a close raises neither, and only
+			// the closed form's Disposed comes once the form left active is the active one: all tell
+			// the main form.
 			if (typeof(Form).GetField("window_manager", BindingFlags.NonPublic | BindingFlags.Instance) != null)
 			{
 				_form.Activated += new EventHandler(MainForm.Form.MainForm_MdiChildActivate);
 				_form.Deactivate += new EventHandler(MainForm.Form.MainForm_MdiChildActivate);
+				_form.Disposed += new EventHandler(MainForm.Form.MainForm_MdiChildActivate);
 			}
 			_tabPage.BorderStyle = BorderStyle.Fixed3D;
 

@@ -199,20 +199,24 @@ namespace AutoAnalysis.Tests
 
 			// The current document follows the window that is active after a close, and after the
 			// last there is none: Mono raised no MdiChildActivate then. The left panel used in the
-			// last window and then in the one closed: Mono raised no Deactivate of the first, and
-			// nothing at the close.
+			// window to close and in the last one, then the first chosen again in the Window menu's
+			// list (Mono's MdiClient.ActivateChild, as a click in it does): Mono raised no Activated
+			// of the first and no Deactivate of the last, and nothing at the close.
 			Click("mitMdiEnvironment_Click");
 			Form[] open = _program.Ui(() => _program.Form.MdiChildren);
 			Control panel = _program.Ui(() => ProgramFixture.Descendants(Field<Control>("controllerHolder")).First(c => c.CanSelect));
+			MdiClient client = _program.Ui(() => _program.Form.Controls.OfType<MdiClient>().Single());
 			foreach (Form window in open)
 			{
 				_program.Ui(() =>
 				{
-					foreach (Form active in new[] { open.Last(), window })
+					foreach (Form active in new[] { window, open.Last() })
 					{
 						active.Activate();
 						panel.Select();
 					}
+					typeof(MdiClient).GetMethod("ActivateChild", Private).Invoke(client, new object[] { window });
+					panel.Select();
 				});
 				Assert.Same(window.Controls[0], MainForm.CurrentDocument);
 				if (((DocumentHolder)window.Controls[0]).Modified)

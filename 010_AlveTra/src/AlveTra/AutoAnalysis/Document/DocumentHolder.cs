@@ -270,13 +270,15 @@ namespace AlveTra.AutoAnalysis.Document
 			// when it activates a form on a click or after another closes, only that form's Activated,
 			// and after the last closes only its Deactivate; when the form left active was never
 			// deactivated (the focus was in the main form's panel), a close raises neither, and only
-			// the closed form's Disposed comes once the form left active is the active one: all tell
-			// the main form.
+			// the closed form's Disposed comes once the form left active is the active one; a form
+			// activated again so (by a click, or in the Window list) raises only its GotFocus: all
+			// tell the main form.
 			if (typeof(Form).GetField("window_manager", BindingFlags.NonPublic | BindingFlags.Instance) != null)
 			{
 				_form.Activated += new EventHandler(MainForm.Form.MainForm_MdiChildActivate);
 				_form.Deactivate += new EventHandler(MainForm.Form.MainForm_MdiChildActivate);
 				_form.Disposed += new EventHandler(MainForm.Form.MainForm_MdiChildActivate);
+				_form.GotFocus += new EventHandler(MainForm.Form.MainForm_MdiChildActivate);
 			}
 			_tabPage.BorderStyle = BorderStyle.Fixed3D;
 

@@ -305,6 +305,31 @@ namespace AutoAnalysis.Tests
 			ClickMenu("mitAppearanceOptions");
 			Assert.Equal(0, scheme);
 
+			// A background of no scheme chosen in its row with OK; opened again, the selected row
+			// shows the document's value, not the text it showed at the close (Mono's grid kept it).
+			_program.Answer(dialog =>
+			{
+				var grid = ProgramFixture.Field<PropertyGrid>(dialog, "propertyGrid");
+				GridItem root = grid.SelectedGridItem;
+				while (root.Parent != null)
+					root = root.Parent;
+				grid.SelectedGridItem = root.GridItems.Cast<GridItem>().SelectMany(c => c.GridItems.Cast<GridItem>()).Single(i => i.Label == "BackgroundColor");
+				grid.SelectedGridItem.PropertyDescriptor.SetValue(grid.SelectedObject, Color.Khaki);
+				dialog.DialogResult = DialogResult.OK;
+			});
+			ClickMenu("mitAppearanceOptions");
+			Assert.Equal(Color.Khaki, ((GlobalProperties)document.StripChartViewer.AppearanceSettings[0]).BackgroundColor);
+			string[] row = null;
+			_program.Answer(dialog =>
+			{
+				var grid = ProgramFixture.Field<PropertyGrid>(dialog, "propertyGrid");
+				GridItem item = grid.SelectedGridItem;
+				row = new[] { item.PropertyDescriptor.Converter.ConvertToString(item.Value), ProgramFixture.Descendants(grid).OfType<TextBox>().Single().Text };
+				dialog.DialogResult = DialogResult.Cancel;
+			});
+			ClickMenu("mitAppearanceOptions");
+			Assert.Equal(row[0], row[1]);
+
 			ClickMenu("mitReportView");
 			_program.Ui(() => ReportList.SelectedIndex = 1);
 			_program.Answer(dialog =>

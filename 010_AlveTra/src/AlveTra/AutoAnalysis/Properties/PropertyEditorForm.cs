@@ -982,6 +982,8 @@ namespace AlveTra.AutoAnalysis.Properties
 				{
 					_propertyObjects[i].CopyFrom(value[i]);
 				}
+				// As after a scheme is loaded: Mono's grid keeps showing its old texts until refreshed.
+				propertyGrid.Refresh();
 			}
 		}
 

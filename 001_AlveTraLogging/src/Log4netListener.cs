@@ -87,6 +87,7 @@ public class Log4netListener : TraceListener {
 
                     // MaxSizeRollBackups is read as a number of days, so a value of 10 deletes
                     // files last written more than ten days ago.
+                    if (file.MaxSizeRollBackups <= 0) continue;
                     var deleteThreshold = DateTime.Now - TimeSpan.FromDays(file.MaxSizeRollBackups);
                     // Every file in the appender's directory is considered, not only files created
                     // by that appender.

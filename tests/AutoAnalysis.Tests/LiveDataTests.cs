@@ -75,6 +75,27 @@ namespace AutoAnalysis.Tests
 		}
 
 		[Fact]
+		public void StopBeforeAFullBatchKeepsTheReadingsRecordedSoFar()
+		{
+			using (var device = new LoggerDevice())
+			{
+				// Two readings a second: the stop comes before a batch of ten readings is stored.
+				Assert.True(PortAmbasador.Instance.SetSamplingRate(2));
+				DocumentHolder document = NewDocument();
+				_program.Ui(() => MainForm.OnStartData());
+				LoggerDevice.Until(() => document.StripChartViewer.Charts[5].Count > 0);
+				_program.Ui(() => MainForm.OnRecordData());
+				LoggerDevice.Until(() => document.StripChartViewer.Charts[0].Count > 0);
+				_program.Ui(() => MainForm.OnStopData());
+				LoggerDevice.Until(() => document.ProcessingStatus == ProcessingStatus.None);
+
+				Assert.Equal(DocumentStatus.Edited, document.Status);
+				Assert.NotEmpty(document.CaptureDataSet.Tables["Meter"].Rows);
+				Assert.True(device.DataStopped.WaitOne(5000));
+			}
+		}
+
+		[Fact]
 		public void ReplayOfARecordedDocumentPausesAndStopsWithAllItsReadingsDrawn()
 		{
 			var data = new DataSet();

@@ -629,6 +629,12 @@ namespace AlveTra.Data
 						}
 					}
 				}
+
+				if (loggerData.Count > 0)
+				{
+					MoveBufferData(dataSet, loggerData);
+					loggerData.Clear();
+				}
 			}
 			catch (Exception ex)
 			{
@@ -805,7 +811,7 @@ namespace AlveTra.Data
 		{
 			// _previewMode is set only inside the async header callback. Two quick calls can both
 			// pass this check.
-			if (_previewMode)
+			if (_previewMode || _captureControl != null)
 				throw new ApplicationException("Only one document at a time can be " +
 					"run in preview mode!");
 
@@ -815,10 +821,25 @@ namespace AlveTra.Data
 
 			PortAmbasador.Instance.getHeader.BeginInvoke(
 				new AsyncCallback((ar)=>{
-					Header header = PortAmbasador.Instance.getHeader.EndInvoke(ar);
-					// A null header returns without stopping the port capture started above.
+					Header header = null;
+					Exception headerError = null;
+					try
+					{
+						header = PortAmbasador.Instance.getHeader.EndInvoke(ar);
+					}
+					catch (Exception ex)
+					{
+						Tracer.TraceSource.TraceEvent(TraceEventType.Error, 0, ex.ToString());
+						headerError = ex;
+					}
+					// A null header stops the port capture started above and reports completion.
 					if (header == null)
+					{
+						PortAmbasador.Instance.StopCapture();
+						if (captureControl.CaptureComplete != null)
+							captureControl.CaptureComplete(headerError, false);
 						return;
+					}
 					
 					// The logger's read interval overwrites the control's value before reading
 					// begins.

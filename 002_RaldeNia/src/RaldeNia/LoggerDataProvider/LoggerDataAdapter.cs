@@ -562,6 +562,10 @@ namespace RaldeNia.LoggerDataProvider
 				Win32.FlagsAndAttributes.FILE_ATTRIBUTE_NORMAL, 
 				IntPtr.Zero
 				);
+			if (handle == (IntPtr)(-1))
+			{
+				throw new ApplicationException("Data logger device could not be opened.");
+			}
 
 			if (bulkMode)
 			{
@@ -762,7 +766,7 @@ namespace RaldeNia.LoggerDataProvider
 							{
 								// We have to cast results to type bool. Casting
 								// "Delegate" to "Object" and back to "Delegate" returns error.
-								stopCapture = !(bool)_captureMeterHandler.Method.Invoke(_captureControl, args);
+								stopCapture = !(bool)_captureControl.Invoke(_captureMeterHandler, new object[] { _captureControl, _meterData });
 								meterTriggerTime = time;
 							}
 						}
@@ -783,6 +787,10 @@ namespace RaldeNia.LoggerDataProvider
 							bufferIndex = 0;
 						}
 					}
+				}
+				if (bufferIndex > 0)
+				{
+					MoveBufferData(ds, bufferIndex);
 				}
 			}
 			// All other errors (application or system) occur
@@ -822,9 +830,9 @@ namespace RaldeNia.LoggerDataProvider
 			Exception exception = _exception;
 			// Shared state is copied to locals and cleared before the callback runs, so
 			// CaptureComplete may start a new capture right away.
-			_captureControl = null;
 			_exception = null;
 			_previewMode = false;
+			_captureControl = null;
 			if (captureControl.CaptureComplete != null)
 			{
 				captureControl.CaptureComplete(exception, stopCapture);
@@ -1257,7 +1265,7 @@ namespace RaldeNia.LoggerDataProvider
 		{
 			// _previewMode is per instance, so this only prevents a second capture on the same
 			// adapter.
-			if (_previewMode)
+			if (_previewMode || _captureControl != null)
 			{
 				throw new ApplicationException("Only one document at a time can be run in preview mode!");
 			}

@@ -112,7 +112,7 @@ namespace RaldeNia.Windows.Forms
 			int globalMin = p.X + (int)(point - 2F * margin);
 			int localMin = p.X + (int)(point + 2F * margin);
 
-			for( int i = fromIndex + 1, i2 = _count - 1; i <= i2; i++ )
+			for( int i = fromIndex + 1, i2 = _count - 1; i < i2; i++ )
 			{
 				Point h = _points[i - 1];
 				Point p1 = _points[i];
@@ -516,7 +516,7 @@ namespace RaldeNia.Windows.Forms
 					average -= _yPos;
 					// The divisor numPoints - 1 gives the sample deviation. With exactly one point
 					// in range it becomes 0/0, which is NaN.
-					return (float)Math.Sqrt(sum / (numPoints - 1)) - _yPos;
+					return (float)Math.Sqrt(sum / (numPoints - 1));
 				}
 			}
 			return float.NaN;

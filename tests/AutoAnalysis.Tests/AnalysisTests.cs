@@ -97,7 +97,7 @@ namespace AutoAnalysis.Tests
 		public void ChargeAnalysisFindsTheStepCyclesAndIsUndone()
 		{
 			// Three cycles starting in a valley: peaks and valleys every 5 s.
-			DocumentHolder document = _program.ImportXml(_program.MakeXmlExport(DocumentType.VoltageGen, 300,
+			DocumentHolder document = _program.ImportXml(_program.MakeXmlExport(DocumentType.VoltageGen, 310,
 				i => (int)(-800 * Math.Cos(2 * Math.PI * i / 100))));
 			EditingControlForm editor = _program.Ui(() => { MainForm.OnShowChargeAnalysisDialog(); return MainForm.EditingControlDialog; });
 			_program.Ui(() => ProgramFixture.Field<NumericUpDown>(editor, "nudStepCycles").Value = 3);
@@ -139,7 +139,7 @@ namespace AutoAnalysis.Tests
 		[Fact]
 		public void PeaksAreAddedAndRemovedAndTheDocumentReleased()
 		{
-			DocumentHolder document = _program.ImportXml(_program.MakeXmlExport(DocumentType.VoltageGen, 300,
+			DocumentHolder document = _program.ImportXml(_program.MakeXmlExport(DocumentType.VoltageGen, 310,
 				i => (int)(-800 * Math.Cos(2 * Math.PI * i / 100))));
 			EditingControlForm editor = _program.Ui(() => { MainForm.OnShowChargeAnalysisDialog(); return MainForm.EditingControlDialog; });
 			_program.Ui(() => ProgramFixture.Field<NumericUpDown>(editor, "nudStepCycles").Value = 3);

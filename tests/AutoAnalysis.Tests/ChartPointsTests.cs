@@ -67,6 +67,17 @@ namespace AutoAnalysis.Tests
 		}
 
 		[Fact]
+		public void DeviationIsTheSameWhereverTheSeriesIsPlaced()
+		{
+			ChartPoints series = Series(new Point(0, 10), new Point(1, 20), new Point(2, 30));
+			series.YPos = 5;
+			float average;
+
+			Assert.Equal(10F, series.CalculateDeviation(float.NaN, float.NaN, out average));
+			Assert.Equal(15F, average);
+		}
+
+		[Fact]
 		public void ExtremumCollectionKeepsOrderAndRefusesDuplicates()
 		{
 			var extrema = new ExtremumCollection(Series(new Point(0, 0), new Point(1, 5), new Point(2, 0)));

@@ -99,10 +99,10 @@ namespace AlveTra.Port.IO
             }
 
             _headerWait = new WaitHandle[] { _stopCapture, _headerDataAvailable };
-            // The detail wait array holds the header event, not the detail event, so GetDetail
-            // wakes when a header arrives; index 0 is the stop signal in both arrays, so WaitAny
+            // The detail wait array holds the detail event, so GetDetail
+            // wakes when details arrive; index 0 is the stop signal in both arrays, so WaitAny
             // returning 0 means capture was stopped.
-            _detailWait = new WaitHandle[] { _stopCapture, _headerDataAvailable };
+            _detailWait = new WaitHandle[] { _stopCapture, _detailDataAvailable };
 
             _portCallback = new SerialDataReceivedEventHandler(OnDataReceived);
             getHeader = GetHeader;
@@ -607,7 +607,7 @@ namespace AlveTra.Port.IO
                     {
                         lock (_commandResponse)
                         {
-                            recCount += _commandResponse.Count;
+                            recCount = _commandResponse.Count;
                         }
                     }
                     else

@@ -661,7 +661,13 @@ namespace RaldeNia
 		public static extern int MessageBeep(int uType);
 
 		[DllImport("user32.dll", EntryPoint="ScrollWindow")]
-		public static extern int ScrollWindow(IntPtr hWnd,int xAmount,int yAmount,IntPtr lpRect,ref System.Drawing.Rectangle rect);
+		private static extern int ScrollWindowNative(IntPtr hWnd,int xAmount,int yAmount,IntPtr lpRect,ref RECT rect);
+
+		public static int ScrollWindow(IntPtr hWnd,int xAmount,int yAmount,IntPtr lpRect,ref System.Drawing.Rectangle rect)
+		{
+			RECT clip = new RECT(rect);
+			return ScrollWindowNative(hWnd,xAmount,yAmount,lpRect,ref clip);
+		}
 
 		/// <summary>
 		/// prcUpdate receives the area the scroll invalidated.

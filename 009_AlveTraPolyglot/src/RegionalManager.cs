@@ -267,8 +267,8 @@ namespace AlveTra.Polyglot
             foreach (string lang in _addedLanguages)
             {
                 CultureInfo info = new CultureInfo(lang);
-                if ( info.Name == lang ||
-                     info.Parent.Name == lang ||
+                if ( CultureInfo.InstalledUICulture.Name == info.Name ||
+                     info.Parent.Name == CultureInfo.InstalledUICulture.Name ||
                      CultureInfo.InstalledUICulture.Parent.Name == info.Name 
                     )
                 {

@@ -895,6 +895,10 @@ namespace AlveTra.AutoAnalysis.Analysis
 
 		public void SetDocument(DocumentHolder document)
 		{
+			if (!ReferenceEquals(_document, document))
+			{
+				cmbChargeResults.Items.Clear();
+			}
 			_document = document;
 
 			if (document != null)

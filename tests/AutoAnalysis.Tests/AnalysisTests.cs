@@ -108,6 +108,11 @@ namespace AutoAnalysis.Tests
 			ExtremumCollection extrema = document.StripChartViewer.Extrema;
 			Assert.Equal(6, extrema.Count);
 			Assert.Equal(new[] { true, false, true, false, true, false }, Enumerable.Range(0, 6).Select(i => extrema[i].IsMaximum));
+			// Choosing the result again draws its three maxima once on the top time axis.
+			Axis topTime = ProgramFixture.Field<Axis>(document.StripChartViewer, "_timeAxis");
+			ComboBox results = ProgramFixture.Field<ComboBox>(editor, "cmbChargeResults");
+			_program.Ui(() => MainForm.OnChargeAnalysis((ExtremumCollection)results.SelectedItem));
+			Assert.Equal(3, topTime.Labels.Count);
 
 			_program.Ui(() => ProgramFixture.Field<Button>(editor, "btnChargeClear").PerformClick());
 			Assert.Equal(DocumentStatus.Edited, document.Status);

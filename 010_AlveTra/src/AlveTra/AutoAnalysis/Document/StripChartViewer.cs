@@ -7,6 +7,7 @@ using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Diagnostics;
 
@@ -468,7 +469,7 @@ namespace AlveTra.AutoAnalysis.Document
 						break;
 				}
 			}
-			int firstPosition = voltageData[0].X;
+			int firstPosition = voltageData.Count > 0 ? voltageData[0].X : 0;
 			voltageData.XPos = firstPosition;
 			temperatureData.XPos = firstPosition;
 			humidityData.XPos = firstPosition;
@@ -529,6 +530,7 @@ namespace AlveTra.AutoAnalysis.Document
 		private void ReadAxisCollectionFromStream(Stream s, AxisCollection axes)
 		{
 			BinaryFormatter formatter = new BinaryFormatter();
+			formatter.Binder = new ParameterTypeBinder();
 			int count = (int)formatter.Deserialize(s);
 			for (int j = 0; j < count; j++)
 			{
@@ -704,9 +706,25 @@ namespace AlveTra.AutoAnalysis.Document
 			}
 		}
 
+		private sealed class ParameterTypeBinder : SerializationBinder
+		{
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				if (typeName == typeof(Color).FullName)
+					return typeof(Color);
+				if (typeName == typeof(Point).FullName)
+					return typeof(Point);
+				Type type = Type.GetType(typeName, false);
+				if (type != null && (type.IsPrimitive || type == typeof(string)))
+					return type;
+				throw new SerializationException("Unexpected type in stream: " + typeName);
+			}
+		}
+
 		internal void ReadParametersFromStream(Stream s)
 		{
 			BinaryFormatter formatter = new BinaryFormatter();
+			formatter.Binder = new ParameterTypeBinder();
 			this.BeginUpdate();
 			this.BackColor = (Color)formatter.Deserialize(s);
 			this.ForeColor = (Color)formatter.Deserialize(s);
@@ -1442,6 +1460,7 @@ namespace AlveTra.AutoAnalysis.Document
 		{
 			GlobalProperties gprop = MainForm.DefaultGlobalProperties;
 			this.BeginUpdate();
+			_timeAxis.Labels.Clear();
 			_timeDetailAxis.Labels.Clear();
 			foreach (Extremum extremum in extrema)
 			{

@@ -24,6 +24,7 @@ namespace AutoAnalysis.Tests
 			using (var device = new LoggerDevice())
 			{
 				DateTime[] listed = null;
+				bool okWithNoneChecked = true;
 				_program.Answer(dialog =>
 				{
 					ProgramFixture.Field<Button>(dialog, "btnRead").PerformClick();
@@ -31,11 +32,16 @@ namespace AutoAnalysis.Tests
 					listed = tests.Items.Cast<object>().Select(item => DateTime.Parse(item.ToString())).ToArray();
 					tests.SetItemChecked(1, true);
 					tests.SelectedIndex = 1;
+					// Unchecking the selected test changes no selection; OK follows the checks.
+					tests.SetItemChecked(1, false);
+					okWithNoneChecked = ProgramFixture.Field<Button>(dialog, "btnOk").Enabled;
+					tests.SetItemChecked(1, true);
 					ProgramFixture.Field<Button>(dialog, "btnOk").PerformClick();
 				});
 				_program.Ui(() => MainForm.OnImportFromDevice());
 
 				Assert.Equal(new[] { new DateTime(2026, 3, 2, 9, 15, 0), new DateTime(2026, 3, 2, 11, 40, 30) }, listed);
+				Assert.False(okWithNoneChecked);
 				DocumentHolder document = MainForm.CurrentDocument;
 				Assert.StartsWith("offloaded-", document.ToString());
 				Assert.Equal(DocumentStatus.Edited, document.Status);

@@ -45,6 +45,7 @@ namespace AlveTra.AutoAnalysis.Import
 			this.clbAvailableTests.ThreeDCheckBoxes = true;
 			this.clbAvailableTests.SelectedIndexChanged += new System.EventHandler(this.clbAvailableTests_SelectedIndexChanged);
 			this.clbAvailableTests.SelectedValueChanged += new System.EventHandler(this.clbAvailableTests_SelectedValueChanged);
+			this.clbAvailableTests.ItemCheck += new System.Windows.Forms.ItemCheckEventHandler(this.clbAvailableTests_ItemCheck);
 			//
 			// lblAvailableTests
 			//
@@ -316,6 +317,17 @@ namespace AlveTra.AutoAnalysis.Import
 		private void clbAvailableTests_SelectedValueChanged(object sender, System.EventArgs e)
 		{
 			UpdateControlState();
+		}
+
+		private void clbAvailableTests_ItemCheck(object sender, System.Windows.Forms.ItemCheckEventArgs e)
+		{
+			// ItemCheck fires before the check state changes, so allow for the new value here.
+			int count = clbAvailableTests.CheckedIndices.Count;
+			if (e.CurrentValue == CheckState.Unchecked && e.NewValue != CheckState.Unchecked)
+				count++;
+			else if (e.CurrentValue != CheckState.Unchecked && e.NewValue == CheckState.Unchecked)
+				count--;
+			btnOk.Enabled = count > 0;
 		}
 
 		/// <summary>

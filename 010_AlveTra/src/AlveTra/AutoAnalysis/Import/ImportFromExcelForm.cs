@@ -369,7 +369,7 @@ namespace AlveTra.AutoAnalysis.Import
             // 
             // dtpTestDateTime
             // 
-            this.dtpTestDateTime.CustomFormat = "MM/dd/yyyy hh:mm:ss";
+            this.dtpTestDateTime.CustomFormat = "MM/dd/yyyy HH:mm:ss";
             this.dtpTestDateTime.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
             this.dtpTestDateTime.Location = new System.Drawing.Point(56, 40);
             this.dtpTestDateTime.Name = "dtpTestDateTime";

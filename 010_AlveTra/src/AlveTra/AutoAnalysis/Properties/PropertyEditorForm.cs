@@ -101,7 +101,7 @@ namespace AlveTra.AutoAnalysis.Properties
 				// Column 5 is skipped as a separator. Voltage y is scaled by 10 before it is
 				// truncated to int, so a reading of 12.345 is plotted as 123.
 				int x = int.Parse(l.Substring(0,5));
-				float y = float.Parse(l.Substring(6,6)) * 10.0f;
+				float y = float.Parse(l.Substring(6,6), System.Globalization.CultureInfo.InvariantCulture) * 10.0f;
 
 				// Samples with x below 16800 go to series 5, and later samples go to the capture
 				// series. The literal 5, 6 and 7 are the positions of the preview series in the
@@ -675,7 +675,16 @@ namespace AlveTra.AutoAnalysis.Properties
 				humidityP
 			};
 
-			AppearanceReader.ReadConfiguration(scheme, properties);
+			// A scheme that cannot be read is reported and matches nothing.
+			try
+			{
+				AppearanceReader.ReadConfiguration(scheme, properties);
+			}
+			catch(RaldeNia.ConfigException ex)
+			{
+				ReportError(ex);
+				return false;
+			}
 
 			bool retVal = true;
 

@@ -18,6 +18,7 @@ namespace AlveTra.AutoAnalysis
 		private static readonly Action _closeSplash = CloseSplashScreen;
 		private static Thread _splashThread;
 		private static SplashForm _splashForm;
+		private static readonly ManualResetEvent _splashReady = new ManualResetEvent(false);
 
 		private System.Windows.Forms.PictureBox pcbGraphics;
 		/// <summary>
@@ -93,6 +94,9 @@ namespace AlveTra.AutoAnalysis
 		static void ShowForm()
 		{
 			_splashForm = new SplashForm();
+			// Creates the window handle on this thread so other threads can marshal calls to it.
+			IntPtr handle = _splashForm.Handle;
+			_splashReady.Set();
 			Application.Run(_splashForm);
 		}
 
@@ -116,6 +120,7 @@ namespace AlveTra.AutoAnalysis
 				return;
 			// Runs the splash on its own thread with its own message loop, so it keeps painting
 			// while the main thread loads.
+			_splashReady.Reset();
 			_splashThread = new Thread(new ThreadStart(ShowForm));
 			// WinForms controls need a single-threaded apartment; without this the form may fail
 			// on clipboard, drag-drop or COM-backed controls.
@@ -124,6 +129,8 @@ namespace AlveTra.AutoAnalysis
 			// even if the splash was never closed.
 			_splashThread.IsBackground = true;
 			_splashThread.Start();
+			// Waits until the form and its handle exist, so CloseSplashScreen can always reach it.
+			_splashReady.WaitOne();
 		}
 		
 		//*************************************************************************

@@ -758,6 +758,7 @@ namespace RaldeNia.DataLogger.Analysis
                 // Setting Value outside the spin box range throws, so StepCycles must be 0 to 50
                 // and the voltages 0 to 20000. A changed value also raises ValueChanged, which
                 // clears listed results.
+                cmbChargeResults.Items.Clear();
                 nudStepCycles.Value = document.HasStepCycles ? document.StepCycles : 0;
 
                 // Allow reset and cutoff voltage to act as modified defaults

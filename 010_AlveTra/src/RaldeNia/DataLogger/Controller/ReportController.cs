@@ -64,6 +64,7 @@ namespace AlveTra.AutoAnalysis.Controller
 		{
 			// Items are rebuilt per document type, so list position is the report index passed to
 			// OnDisplayReport; their order must match the viewer's report numbering.
+			_switching=true;
 			lsbReports.Items.Clear();
 			switch(document.Type)
 			{

@@ -228,9 +228,10 @@ namespace RaldeNia.DataLogger.Document
 				}
 				return;
 			}
-			_updateParams[0]=index;
-			_updateParams[1]=measureValue;
-			this.BeginInvoke(_updateMeasure,_updateParams);
+			object[] updateParams=new Object[2];
+			updateParams[0]=index;
+			updateParams[1]=measureValue;
+			this.BeginInvoke(_updateMeasure,updateParams);
 		}
 	}
 }

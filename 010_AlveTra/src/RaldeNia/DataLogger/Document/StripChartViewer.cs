@@ -1158,7 +1158,7 @@ namespace RaldeNia.DataLogger.Document
 			this._voltageAxis.PixelsPerUnit = (int)Math.Round(voltageUnit / document.GetVValue(2), 0);
 			this._temperatureFAxis.PixelsPerUnit = (int)Math.Round(temperaturePPUnit / document.GetTValue(2), 0);
 			this._temperatureCAxis.PixelsPerUnit = (int)Math.Round(temperaturePPUnit / document.GetTValue(2), 0);
-			this._humidityAxis.PixelsPerUnit = (int)Math.Round(humidityPPUnit / document.GetVValue(2), 0);
+			this._humidityAxis.PixelsPerUnit = (int)Math.Round(humidityPPUnit / document.GetHValue(2), 0);
 
 			this.EndUpdate();
 		}
@@ -1746,6 +1746,7 @@ namespace RaldeNia.DataLogger.Document
 			
 			this.BeginUpdate();
 
+			this._timeAxis.Labels.Clear();
 			this._timeDetailAxis.Labels.Clear();
 
 			foreach(Extremum extremum in extrema)

@@ -758,7 +758,17 @@ namespace RaldeNia.DataLogger.Properties
 				// different item raises SelectedIndexChanged, whose handler reloads that scheme
 				// and redraws the preview, so this path returns without calling
 				// UpdateChartAppearance.
-				if (CompareAppearanceOptions(scheme))
+				bool matches;
+				try
+				{
+					matches = CompareAppearanceOptions(scheme);
+				}
+				catch (ConfigException ex)
+				{
+					ReportError(ex);
+					continue;
+				}
+				if (matches)
 				{
 					cmbAppearanceScheme.SelectedItem = scheme;
 					return;

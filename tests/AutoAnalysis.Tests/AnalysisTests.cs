@@ -97,7 +97,7 @@ namespace AutoAnalysis.Tests
 		public void ChargeAnalysisFindsTheStepCyclesAndIsUndone()
 		{
 			// Three cycles starting in a valley: peaks and valleys every 5 s.
-			DocumentHolder document = _program.ImportXml(_program.MakeXmlExport(DocumentType.VoltageGen, 300,
+			DocumentHolder document = _program.ImportXml(_program.MakeXmlExport(DocumentType.VoltageGen, 310,
 				i => (int)(-800 * Math.Cos(2 * Math.PI * i / 100))));
 			EditingControlForm editor = _program.Ui(() => { MainForm.OnShowChargeAnalysisDialog(); return MainForm.EditingControlDialog; });
 			_program.Ui(() => ProgramFixture.Field<NumericUpDown>(editor, "nudStepCycles").Value = 3);
@@ -108,6 +108,11 @@ namespace AutoAnalysis.Tests
 			ExtremumCollection extrema = document.StripChartViewer.Extrema;
 			Assert.Equal(6, extrema.Count);
 			Assert.Equal(new[] { true, false, true, false, true, false }, Enumerable.Range(0, 6).Select(i => extrema[i].IsMaximum));
+			// Choosing the result again draws its three maxima once on the top time axis.
+			Axis topTime = ProgramFixture.Field<Axis>(document.StripChartViewer, "_timeAxis");
+			ComboBox results = ProgramFixture.Field<ComboBox>(editor, "cmbChargeResults");
+			_program.Ui(() => MainForm.OnChargeAnalysis((ExtremumCollection)results.SelectedItem));
+			Assert.Equal(3, topTime.Labels.Count);
 
 			_program.Ui(() => ProgramFixture.Field<Button>(editor, "btnChargeClear").PerformClick());
 			Assert.Equal(DocumentStatus.Edited, document.Status);
@@ -139,7 +144,7 @@ namespace AutoAnalysis.Tests
 		[Fact]
 		public void PeaksAreAddedAndRemovedAndTheDocumentReleased()
 		{
-			DocumentHolder document = _program.ImportXml(_program.MakeXmlExport(DocumentType.VoltageGen, 300,
+			DocumentHolder document = _program.ImportXml(_program.MakeXmlExport(DocumentType.VoltageGen, 310,
 				i => (int)(-800 * Math.Cos(2 * Math.PI * i / 100))));
 			EditingControlForm editor = _program.Ui(() => { MainForm.OnShowChargeAnalysisDialog(); return MainForm.EditingControlDialog; });
 			_program.Ui(() => ProgramFixture.Field<NumericUpDown>(editor, "nudStepCycles").Value = 3);

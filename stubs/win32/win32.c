@@ -4,7 +4,7 @@
  * kernel32/user32, so Mono's <dllmap> sends those DllImports to this library
  * (libwin32stub.so). Written from the program's own declarations and calls
  * (008_RaldeNia/src/_Win32.cs, Win32API.cs, Win32API_Unsafe.cs and
- * 005_RaldeNiaWindowsForms/src/ChartControl.2.cs); it is not the Windows implementation.
+ * 005_RaldeNiaWindowsForms/src/ChartControl.cs); it is not the Windows implementation.
  */
 #include <stddef.h>
 #include <stdint.h>

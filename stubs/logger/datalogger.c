@@ -1,6 +1,6 @@
 /*
  * Stand-in for the serial data logger that the program talks to through
- * 007_AlveTraPortIO/src/PortAmbasador.cs (protocol from Commands.cs, Header.cs, Detail.cs and
+ * src/AlveTra/Port/IO/PortAmbasador.cs (protocol from Commands.cs, Header.cs, Detail.cs and
  * Parser.cs). It is not the device: it opens a pseudo-terminal, links its serial end to PATH
  * (the port the program's PortName setting names) and answers each command with the reply
  * PortAmbasador parses: one command byte plus a fixed payload in, a fixed-length reply out,

@@ -3,14 +3,14 @@
  * kernel32 GetTickCount and user32 ScrollWindowEx. Under Mono on Linux there is no
  * kernel32/user32, so Mono's <dllmap> sends those DllImports to this library
  * (libwin32stub.so). Written from the program's own declarations and calls
- * (008_RaldeNia/src/_Win32.cs, Win32API.cs, Win32API_Unsafe.cs and
- * 005_RaldeNiaWindowsForms/src/ChartControl.cs); it is not the Windows implementation.
+ * (src/RaldeNia/_Win32.cs, Win32API.cs, Win32API_Unsafe.cs and
+ * src/RaldeNia/Windows/Forms/ChartControl.cs); it is not the Windows implementation.
  */
 #include <stddef.h>
 #include <stdint.h>
 #include <time.h>
 
-/* Same four-int layout as Win32API.RECT in 008_RaldeNia/src/Win32API.cs. */
+/* Same four-int layout as Win32API.RECT in src/RaldeNia/Win32API.cs. */
 typedef struct
 {
     int left;

@@ -90,10 +90,9 @@ namespace AlveTra.AutoAnalysis.Controller
 					break;
 			}
 
-			// Raise the guard so the SelectedIndexChanged fired by setting SelectedIndex is
-			// ignored; loading a document then selects its current report without asking the main
-			// window to display it.
-			_switching=true;
+			// The guard raised above also ignores the SelectedIndexChanged fired by setting
+			// SelectedIndex; loading a document then selects its current report without asking the
+			// main window to display it.
 			lsbReports.SelectedIndex=document.ReportViewer.CurrentReport;
 			_switching=false;
 		}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -93,6 +94,20 @@ namespace AutoAnalysis.Tests
 				string[] labels = meter.Item2.Labels.Cast<AxisLabel>().Select(l => l.LabelType + ":" + l.Value.ToString("0.0")).OrderBy(l => l).ToArray();
 				Assert.Equal(new[] { "General:33.0", "Maximum:" + meter.Item3.ToString("0.0") }, labels);
 			}
+
+			// A font set on the axis sizes its labels, not the chart's font.
+			Axis voltageAxis = chart.LeftAxes[0];
+			_program.Ui(() =>
+			{
+				voltageAxis.Font = new Font(chart.Font.FontFamily, 24);
+				using (var bitmap = new Bitmap(chart.Width, chart.Height))
+				using (Graphics g = Graphics.FromImage(bitmap))
+				{
+					Rectangle clip = voltageAxis.DisplayRect, area = chart.ChartDisplayRect;
+					voltageAxis.Paint(g, ref clip, ref area);
+					Assert.True(voltageAxis.Labels[0].DisplayRect.Height >= 30);
+				}
+			});
 		}
 
 		[Fact]

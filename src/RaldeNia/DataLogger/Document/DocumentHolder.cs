@@ -1742,8 +1742,8 @@ namespace RaldeNia.DataLogger.Document
             Address = (string)formatter.Deserialize(s);
             City = (string)formatter.Deserialize(s);
             State = (string)formatter.Deserialize(s);
-            Province = (string)formatter.Deserialize(s);
             ZipCode = (string)formatter.Deserialize(s);
+            Province = (string)formatter.Deserialize(s);
             Country = (string)formatter.Deserialize(s);
             AreaInfo = (string)formatter.Deserialize(s);
             Remarks = (string)formatter.Deserialize(s);

@@ -1559,9 +1559,9 @@ namespace RaldeNia.Windows.Forms
         {
             get
             {
-                // The chart's font wins over a font set on the axis. The axis font and DefaultFont
-                // are used only when there is no chart font.
-                return (_chart == null || _chart.Font == null) ? ((_font == null) ? Control.DefaultFont : _font) : _chart.Font;
+                // A font set on the axis wins over the chart's font. DefaultFont is used only when
+                // there is neither.
+                return (_font != null) ? _font : ((_chart == null || _chart.Font == null) ? Control.DefaultFont : _chart.Font);
             }
 
             set
